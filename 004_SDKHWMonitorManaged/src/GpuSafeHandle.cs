@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+using SDK.Shared;
+
+namespace SDK.HWMonitorManaged
+{
+    /// <inheritdoc />
+    /// <summary>
+    /// Helper class used to track the state of certain Hardware Monitor GPU unmanaged resources.
+    /// </summary>
+    public class GpuSafeHandle : SdkSafeHandle
+    {
+        /// <summary>
+        /// The owning API does the native close, so it has to outlive this handle.
+        /// </summary>
+        private readonly HardwareMonitorManaged managedApi;
+        /// <summary>
+        /// These keep the registered callback delegates reachable while native code may still call
+        /// them.
+        /// </summary>
+        internal List<GCHandle> PinnedDelegateHandles { get; } = new List<GCHandle>();
+
+        public GpuSafeHandle(HardwareMonitorManaged api)
+        {
+            api.ThrowIfNull(nameof(api));
+            managedApi = api;
+        }
+
+        internal void FreePinnedDelegateHandles()
+        {
+            // The list is cleared afterwards, so a second call does not free a handle twice.
+            foreach (var handle in PinnedDelegateHandles)
+            {
+                handle.Free();
+            }
+            PinnedDelegateHandles.Clear();
+        }
+
+        #region Dispose
+
+        protected override void Dispose(bool disposing)
+        {
+            managedApi.ThrowIfNull(nameof(managedApi));
+            System.GC.SuppressFinalize(this);
+
+            // Freeing the callback handles and closing the native GPU both run through the owning
+            // API, and both run before the base releases the handle.
+            FreePinnedDelegateHandles();
+            managedApi.CloseGpu(this);
+
+            base.Dispose(disposing);
+            ReleaseHandle();
+        }
+
+        #endregion
+    }
+}

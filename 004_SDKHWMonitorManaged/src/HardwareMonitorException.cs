@@ -1,0 +1,51 @@
+using System;
+using System.Runtime.Serialization;
+
+using SDK.Shared;
+
+namespace SDK.HWMonitorManaged
+{
+    /// <inheritdoc />
+    /// <summary>
+    /// Exception related to HardwareMonitor errors.
+    /// </summary>
+    [Serializable]
+    public class HardwareMonitorException : ComponentException, ISerializable
+    {
+        private readonly HWMonitorErrorCode hardwareErrorCode;
+
+        /// <inheritdoc />
+        /// <summary>
+        /// Contructor building the object based off a Hardware Monitor error.
+        /// </summary>
+        /// <param name="errorCode"></param>
+        /// <param name="raisedBy"></param>
+        /// <param name="message"></param>
+        public HardwareMonitorException(int errorCode, string raisedBy, string message = "") : base(errorCode, raisedBy, message)
+        {
+            // If the code cannot be parsed into the enum, it falls back to HWMERROR_BASE, while
+            // ErrorCode keeps the raw integer.
+            hardwareErrorCode = HWMonitorErrorCodeExtensions.ConvertToHWMErrorCode(errorCode);
+            ErrorCode = errorCode;
+            RaisedBy = raisedBy;
+        }
+
+        public HardwareMonitorException(string message, Exception innerException) : base(message, innerException)
+        {
+            // Wrapped exceptions carry no native code, so they are given HWMERROR_BASE.
+            this.hardwareErrorCode = HWMonitorErrorCode.HWMERROR_BASE;
+        }
+
+        public HWMonitorErrorCode HardwareErrorCode => hardwareErrorCode;
+
+        public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            // These are serialized under the keys ErrorCode, RaisedBy and Message, and the base
+            // data is added after them.
+            info.AddValue("ErrorCode", ErrorCode);
+            info.AddValue("RaisedBy", RaisedBy);
+            info.AddValue("Message", Message);
+            base.GetObjectData(info, context);
+        }
+    }
+}

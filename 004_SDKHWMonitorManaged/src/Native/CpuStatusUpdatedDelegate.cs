@@ -1,0 +1,11 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace SDK.HWMonitorManaged.Native
+{
+    /// <summary>
+    /// Cdecl must match the native caller; keep the delegate alive for as long as it is registered.
+    /// </summary>
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+    public delegate HWMonitorErrorCode CpuStatusUpdatedDelegate(IntPtr cpuHandle, CpuParameter param, Int32 newValue, IntPtr userData);
+}

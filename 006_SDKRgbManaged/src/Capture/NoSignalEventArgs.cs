@@ -1,0 +1,11 @@
+using System;
+
+namespace SDK.RgbManaged.Capture
+{
+	/// <summary>
+	/// Args returned by <see cref="RgbManagedCapture.NoSignalEvent"/> event.
+	/// </summary>
+	public class NoSignalEventArgs : EventArgs
+	{
+	}
+}

@@ -1,0 +1,155 @@
+namespace SDK.HWMonitorEasy
+{
+	#region Imports
+
+	using System;
+	using System.Collections.Generic;
+	using SDK.HWMonitorManaged;
+	using SDK.HWMonitorManaged.Native;
+
+#endregion // Imports
+
+	public class HardwareMonitor : IHardwareMonitor
+	{
+		#region Constructors
+
+		public HardwareMonitor()
+		{
+			HWMonitorAPI = new HardwareMonitorManaged(new NativeWrapper());
+		}
+
+		#endregion
+
+		#region Properties
+
+		public HardwareMonitorManaged HWMonitorAPI { get; }
+		public bool IsInitialised => isInitialised;
+
+
+		/// <summary>
+		/// Queried from the native API on each access. Chassis need it to open their handle.
+		/// </summary>
+		public SupportedPlatform Platform => HWMonitorAPI.GetPlatformType();
+
+		public HardwareMonitorSettings Settings { get; set; } = new HardwareMonitorSettings();
+		public List<IHardwareMonitorCPU> CPUs {get; } = new List<IHardwareMonitorCPU>();
+		public List<IHardwareMonitorGPU> GPUs {get; } = new List<IHardwareMonitorGPU>();
+		public List<IHardwareMonitorSQX> SQX {get; } = new List<IHardwareMonitorSQX>();
+		public List<IHardwareMonitorVision> Vision {get; } = new List<IHardwareMonitorVision>();
+		public List<IHardwareMonitorChassis> Chassis {get; } = new List<IHardwareMonitorChassis>();
+
+		#endregion
+
+		#region IHardwareMonitor Members
+
+		/// <summary>
+		/// Runs once. isInitialised is set only after every component is built, so an exception
+		/// leaves it false. Load must come before any count or open call.
+		/// </summary>
+		public void Initialize()
+		{
+			if (!isInitialised)
+			{
+				HWMonitorAPI.Load();
+
+				#region Setup CPUs
+
+				int CpuCount = HWMonitorAPI.GetCpuCount();
+				for (var CpuIndex = 0; CpuIndex < CpuCount; CpuIndex++)
+				{
+					// Each component opens its native handle and probes its parameters in its
+					// constructor, so device errors surface here.
+					CPUs.Add(new HardwareMonitorCPU(this, HWMonitorAPI, CpuIndex, paramFactory));
+				}
+
+				#endregion Setup CPUs
+
+				#region Setup GPUs
+
+				int GpuCount = HWMonitorAPI.GetGpuCount();
+				for (var GpuIndex = 0; GpuIndex < GpuCount; GpuIndex++)
+				{
+					GPUs.Add(new HardwareMonitorGPU(this, HWMonitorAPI, GpuIndex, paramFactory));
+				}
+
+				#endregion Setup GPUs
+
+				#region Setup SQX Boards
+
+				int SqxCount = HWMonitorAPI.GetSqxCount();
+				for (var SqxIndex = 0; SqxIndex < SqxCount; SqxIndex++)
+					SQX.Add(new HardwareMonitorSQX(this, HWMonitorAPI, SqxIndex, paramFactory));
+
+				#endregion Setup SQX Boards
+
+				#region Setup Vision Boards
+
+				int VisionCount = HWMonitorAPI.GetVisionCount();
+				for (var VisionIndex = 0; VisionIndex < VisionCount; VisionIndex++)
+					Vision.Add(new HardwareMonitorVision(this, HWMonitorAPI, VisionIndex, paramFactory));
+
+				#endregion Setup Vision Boards
+
+				#region Setup Chassis
+
+				int ChassisCount = HWMonitorAPI.GetChassisCount();
+				for (var ChassisIndex = 0; ChassisIndex < ChassisCount; ChassisIndex++)
+				{
+					Chassis.Add(
+						new HardwareMonitorChassis(this, HWMonitorAPI, Platform, ChassisIndex, paramFactory));
+				}
+
+				#endregion Setup Chassis
+
+				isInitialised = true;
+			}
+		}
+
+		#endregion
+
+		#region IDisposable Members
+
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		private void Dispose(bool disposing)
+		{
+			if (disposed)
+				return;
+
+			// Releases only the native API wrapper. The disposed flag makes this run at most once,
+			// whether from Dispose or the finalizer.
+			HWMonitorAPI.Dispose();
+
+
+			disposed = true;
+		}
+
+		#endregion IDisposable Members
+
+		#region Fields
+
+		private bool disposed;
+
+		private bool isInitialised;
+		/// <summary>
+		/// One factory is shared by every component. It returns null for parameters a device does
+		/// not support.
+		/// </summary>
+		private readonly HardwareMonitorParameterFactory paramFactory = new HardwareMonitorParameterFactory();
+
+		#endregion Fields
+
+		#region Finalizer
+
+		~HardwareMonitor()
+		{
+			Dispose(false);
+		}
+
+		#endregion Finalizer
+	}
+}

@@ -1,0 +1,165 @@
+namespace SDK.HWMonitorEasy
+{
+	#region Imports
+
+	using System;
+	using SDK.HWMonitorManaged;
+	using SDK.HWMonitorManaged.Native;
+	using SDK.Shared;
+	using Trace = System.Diagnostics.Trace;
+
+#endregion // Imports
+
+	/// <summary>
+	/// Monitors one graphics card. Parameter properties are null when unsupported.
+	/// </summary>
+	public class HardwareMonitorGPU : BaseHardwareMonitorComponent<GpuParameter>, IHardwareMonitorGPU
+	{
+		#region Constructors
+
+		public HardwareMonitorGPU(IHardwareMonitor hardwareMonitor, HardwareMonitorManaged hwmonitorApi, int gpuId,
+			IHardwareMonitorParameterFactory factory)
+			: base(hardwareMonitor)
+		{
+			ValueGuards.ThrowIfNull( hwmonitorApi, "HWMonitorAPI" );
+			ValueGuards.ThrowIfNull( factory, "factory" );
+
+			HWMonitorAPI = hwmonitorApi;
+			// Opened before the parameters, which read through this handle while probing support.
+			gpuHandle = hwmonitorApi.OpenGpu( gpuId );
+
+			Index = gpuId;
+
+			Temperature = factory.CreateParameter( this, GpuParameter.GPU_TEMP );
+			FanSpeed = factory.CreateParameter( this, GpuParameter.GPU_FAN );
+			CoreVoltage = factory.CreateParameter( this, GpuParameter.GPU_CORE_VOLTAGE );
+			CardIndex = factory.CreateParameter( this, GpuParameter.GPU_CARD_INDEX );
+			CardHandle = factory.CreateParameter( this, GpuParameter.GPU_CARD_HANDLE );
+			CardModel = factory.CreateParameter( this, GpuParameter.GPU_CARD_MODEL );
+		}
+
+		#endregion // Constructors
+
+		#region Properties
+
+		public int Index { get; }
+		public HardwareMonitorManaged HWMonitorAPI { get; }
+		public IHardwareMonitorParameter<GpuParameter> Temperature { get; }
+		public IHardwareMonitorParameter<GpuParameter> FanSpeed { get; }
+		public IHardwareMonitorParameter<GpuParameter> CoreVoltage { get; }
+		public IHardwareMonitorParameter<GpuParameter> CardIndex { get; }
+		public IHardwareMonitorParameter<GpuParameter> CardHandle { get; }
+		public IHardwareMonitorParameter<GpuParameter> CardModel { get; }
+
+		#endregion // Properties
+
+		#region Overrides of BaseHardwareMonitorComponent<GpuParameter>
+
+		public override bool IsParameterSupported(GpuParameter param)
+		{
+			try
+			{
+				return GetParameterValue( param ) != 0 ||
+				       HWMonitorAPI.IsGpuParameterSupported( gpuHandle, param );
+			}
+			catch(HardwareMonitorException HME)
+			{
+				// For one specific error code, card index and card handle still count as supported
+				// and every other parameter as unsupported. Any other error is rethrown.
+				Trace.WriteLine( $"HardwareMonitorGPU::IsParameterSupported - HWMonitor returned error: {HME.ErrorCode}" );
+
+				//  MONITORPARAM_GPU_CARD_INDEX    = 3,
+				//  MONITORPARAM_GPU_CARD_HANDLE   = 4
+
+				if(HME.ErrorCode == 19988484)
+					return param == GpuParameter.GPU_CARD_INDEX ||
+					       param == GpuParameter.GPU_CARD_HANDLE;
+
+				throw;
+			}
+		}
+
+
+		public override int GetParameterValue(GpuParameter param)
+		{
+			try
+			{
+				return HWMonitorAPI.GetGpuParameter( gpuHandle, param );
+			}
+			catch(HardwareMonitorException HME)
+			{
+				Trace.WriteLine( $"HardwareMonitorGPU::GetParameterValue - HWMonitor returned error: {HME.ErrorCode}" );
+				throw;
+			}
+		}
+
+
+		public override int GetParameterMaxValue(GpuParameter param)
+		{
+			try
+			{
+				return HWMonitorAPI.GetGpuParameterMaximum( gpuHandle, param );
+			}
+			catch(HardwareMonitorException HME)
+			{
+				Trace.WriteLine( $"HardwareMonitorGPU::GetParameterMaxValue - HWMonitor returned error: {HME.ErrorCode}" );
+				// Unreadable limits become int.MaxValue or int.MinValue, so parameter construction
+				// does not fail.
+				return int.MaxValue;
+			}
+		}
+
+
+		public override int GetParameterMinValue(GpuParameter param)
+		{
+			try
+			{
+				return HWMonitorAPI.GetGpuParameterMinimum( gpuHandle, param );
+			}
+			catch(HardwareMonitorException HME)
+			{
+				Trace.WriteLine( $"HardwareMonitorGPU::GetParameterMinValue - HWMonitor returned error: {HME.ErrorCode}" );
+				return int.MinValue;
+			}
+		}
+
+		protected override void Dispose(bool isDisposing)
+		{
+			if (IsDisposed)
+				return;
+
+			// Guards against releasing the native handle twice. base.Dispose runs last, so the
+			// flag follows the release.
+			if (!gpuHandle.IsInvalid)
+			{
+				gpuHandle.Dispose();
+				gpuHandle.SetHandleAsInvalid();
+			}
+
+			base.Dispose( isDisposing );
+		}
+
+		#endregion // Overrides of BaseHardwareMonitorComponent<GpuParameter>
+
+		/// <summary>
+		/// Unpacks the low 16 bits of the card handle as bus (bits 15-8), device (bits 7-3) and
+		/// function (bits 2-0). Example: 0x0118 gives bus 1, device 3, function 0.
+		/// </summary>
+		public HardwareMonitorPCILocation GetLocation()
+		{
+			// Requires CardHandle to be non-null, which holds only if the factory found it
+			// supported. Current is read live on each of these three lines.
+			int bus = ( CardHandle.Current & 0xFFFF ) >> 8;
+			int device = ( ( CardHandle.Current & 0xFFFF ) >> 3 ) & 0x1F;
+			int function = CardHandle.Current & 0xFFFF & 0x7;
+
+			return new HardwareMonitorPCILocation( bus, device, function );
+		}
+
+		#region Fields
+
+		private readonly GpuSafeHandle gpuHandle;
+
+		#endregion // Fields
+	}
+}

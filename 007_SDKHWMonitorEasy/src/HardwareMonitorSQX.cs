@@ -1,0 +1,142 @@
+namespace SDK.HWMonitorEasy
+{
+    using System;
+    using System.Diagnostics;
+    using SDK.HWMonitorManaged;
+
+    /// <summary>
+    /// Exposes one SQX card's readings through the hardware monitor, keyed by the card index the
+    /// native library was asked about.
+    /// </summary>
+    public class HardwareMonitorSQX : BaseHardwareMonitorComponent<SqxParameter>, IHardwareMonitorSQX
+    {
+        private readonly int sqxId;
+
+        /// <summary>
+        /// Throws if hwmonitorApi or factory is null; the name is read from the native library
+        /// here, so a failing lookup makes construction fail.
+        /// </summary>
+        public HardwareMonitorSQX(IHardwareMonitor hardwareMonitor, HardwareMonitorManaged hwmonitorApi, int sqxCardId, IHardwareMonitorParameterFactory factory)
+            : base(hardwareMonitor)
+        {
+            SDK.Shared.ValueGuards.ThrowIfNull(hwmonitorApi, "HWMonitorAPI");
+            SDK.Shared.ValueGuards.ThrowIfNull(factory, "factory");
+
+            this.HWMonitorAPI = hwmonitorApi;
+            this.sqxId = sqxCardId;
+            this.Index = sqxCardId;
+            this.Name = hwmonitorApi.GetSqxName(sqxCardId);
+            // Each reading is created with this instance as its source, so its current, minimum
+            // and maximum come from the overrides below.
+            this.BoardTemperature = factory.CreateParameter(this, SqxParameter.SQX_Temperature);
+            this.CPU1Temperature = factory.CreateParameter(this, SqxParameter.SQX_CPU1_Temperature);
+            this.CPU2Temperature = factory.CreateParameter(this, SqxParameter.SQX_CPU2_Temperature);
+            this.CPU3Temperature = factory.CreateParameter(this, SqxParameter.SQX_CPU3_Temperature);
+            this.CPU4Temperature = factory.CreateParameter(this, SqxParameter.SQX_CPU4_Temperature);
+            this.PCIBus = factory.CreateParameter(this, SqxParameter.SQX_PCI_Bus);
+        }
+
+        public HardwareMonitorManaged HWMonitorAPI { get; }
+
+        public int Index { get; }
+
+        public string Name { get; }
+
+        public IHardwareMonitorParameter<SqxParameter> BoardTemperature { get; }
+
+        public IHardwareMonitorParameter<SqxParameter> CPU1Temperature { get; }
+
+        public IHardwareMonitorParameter<SqxParameter> CPU2Temperature { get; }
+
+        public IHardwareMonitorParameter<SqxParameter> CPU3Temperature { get; }
+
+        public IHardwareMonitorParameter<SqxParameter> CPU4Temperature { get; }
+
+        public IHardwareMonitorParameter<SqxParameter> PCIBus { get; }
+
+        /// <summary>
+        /// Only the bus is known for SQX cards; device and function stay null.
+        /// </summary>
+        public HardwareMonitorPCILocation GetLocation()
+        {
+            return new HardwareMonitorPCILocation(bus: this.PCIBus.Current);
+        }
+
+        /// <summary>
+        /// A reading is treated as supported only when it returns a non-zero value, so a real
+        /// reading of zero also counts as unsupported.
+        /// </summary>
+        public override bool IsParameterSupported(SqxParameter param)
+        {
+            try
+            {
+                return this.GetParameterValue(param) != 0;
+            }
+            catch (HardwareMonitorException ex)
+            {
+                Trace.WriteLine(string.Format("HardwareMonitorSQX::GetParameterValue - HWMonitor returned error: {0}", ex.ErrorCode));
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Native errors are traced and rethrown, so callers still see the
+        /// HardwareMonitorException.
+        /// </summary>
+        public override int GetParameterValue(SqxParameter param)
+        {
+            try
+            {
+                return this.HWMonitorAPI.GetSqxParameter(this.sqxId, param);
+            }
+            catch (HardwareMonitorException ex)
+            {
+                Trace.WriteLine(string.Format("HardwareMonitorSQX::GetParameterValue - HWMonitor returned error: {0}", ex.ErrorCode));
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// The four CPU readings share one maximum; the bus is capped at 255 and any other reading
+        /// has no upper bound.
+        /// </summary>
+        public override int GetParameterMaxValue(SqxParameter param)
+        {
+            switch (param)
+            {
+                case SqxParameter.SQX_Temperature:
+                    return this.GetParameterValue(SqxParameter.SQX_Temperature_Max);
+                case SqxParameter.SQX_CPU1_Temperature:
+                case SqxParameter.SQX_CPU2_Temperature:
+                case SqxParameter.SQX_CPU3_Temperature:
+                case SqxParameter.SQX_CPU4_Temperature:
+                    return this.GetParameterValue(SqxParameter.SQX_CPUx_Max_temperature);
+                case SqxParameter.SQX_PCI_Bus:
+                    return 255;
+            }
+
+            return int.MaxValue;
+        }
+
+        /// <summary>
+        /// Mirrors the maximum logic: the bus starts at 0 and other readings have no lower bound.
+        /// </summary>
+        public override int GetParameterMinValue(SqxParameter param)
+        {
+            switch (param)
+            {
+                case SqxParameter.SQX_Temperature:
+                    return this.GetParameterValue(SqxParameter.SQX_Temperature_Min);
+                case SqxParameter.SQX_CPU1_Temperature:
+                case SqxParameter.SQX_CPU2_Temperature:
+                case SqxParameter.SQX_CPU3_Temperature:
+                case SqxParameter.SQX_CPU4_Temperature:
+                    return this.GetParameterValue(SqxParameter.SQX_CPUx_Min_temperature);
+                case SqxParameter.SQX_PCI_Bus:
+                    return 0;
+            }
+
+            return int.MinValue;
+        }
+    }
+}
