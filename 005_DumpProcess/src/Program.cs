@@ -8,9 +8,10 @@ namespace DumpProcess
     public class Options
     {
         /// <summary>
-        /// The parser builds this type itself, so callers obtain instances only through Parse.
+        /// The parser builds this type itself through this public constructor; callers obtain
+        /// instances through Parse.
         /// </summary>
-        private Options()
+        public Options()
         { }
 
         [Option("pid", Required = true, HelpText = "Process ID for the application to create the minidump for")]
