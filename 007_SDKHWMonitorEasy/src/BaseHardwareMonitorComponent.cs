@@ -3,6 +3,8 @@ namespace SDK.HWMonitorEasy
 	#region Imports
 
 	using System;
+	using System.Linq;
+	using SDK.HWMonitorManaged;
 
 #endregion // Imports
 
@@ -65,6 +67,24 @@ namespace SDK.HWMonitorEasy
 			// The handler is read once, so a subscriber removed at the same moment cannot cause a
 			// call on null.
 			ParameterChanged?.Invoke(this, new HardwareMonitorParameterChangedEventArgs<ParamT>(parameter, newValue));
+		}
+
+		/// <summary>
+		/// The native status callback of a watched reading: raises ParameterChanged with its new
+		/// value.
+		/// </summary>
+		protected HWMonitorErrorCode OnStatusUpdated(IntPtr handle, ParamT parameter, int newValue, IntPtr userData)
+		{
+			OnParameterChanged(parameter, newValue);
+			return HWMonitorErrorCode.NO_ERROR;
+		}
+
+		/// <summary>
+		/// The parameters of the readings that exist, to watch through the status callback.
+		/// </summary>
+		protected static ParamT[] WatchedParameters(params IHardwareMonitorParameter<ParamT>[] readings)
+		{
+			return readings.Where(reading => reading != null).Select(reading => reading.Parameter).ToArray();
 		}
 
 		/// <summary>

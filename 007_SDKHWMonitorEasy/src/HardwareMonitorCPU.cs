@@ -31,9 +31,12 @@ namespace SDK.HWMonitorEasy
 			cpuHandle = hwmonitorApi.OpenCpu( cpuId );
 
 			Index = cpuId;
-			Temperature = factory.CreateParameter( this, CpuParameter.CPU_TEMP );
-			FanSpeed = factory.CreateParameter( this, CpuParameter.CPU_FAN );
+			Temperature = factory.CreateParameter( this, CpuParameter.CPU_TEMPERATURE );
+			FanSpeed = factory.CreateParameter( this, CpuParameter.CPU_FAN_SPEED );
 			CoreVoltage = factory.CreateParameter( this, CpuParameter.CPU_CORE_VOLTAGE );
+
+			var watched = WatchedParameters( Temperature, FanSpeed, CoreVoltage );
+			hwmonitorApi.RegisterCpuStatusCB( cpuHandle, watched, Array.ConvertAll( watched, _ => new CpuStatusUpdatedDelegate( OnStatusUpdated ) ) );
 		}
 
 		#endregion // Constructors

@@ -70,6 +70,11 @@ namespace SDK.HWMonitorEasy
 			VoltagePlus3_3 = factory.CreateParameter( this, ChassisParameter.VOLTAGE_PLUS3_3 );
 			VoltagePlus5 = factory.CreateParameter( this, ChassisParameter.VOLTAGE_PLUS5 );
 			VoltageVTT = factory.CreateParameter( this, ChassisParameter.VOLTAGE_VTT );
+
+			var watched = WatchedParameters( FanspeedLeft, FanspeedMiddle, FanspeedRight, TemperatureLeft, TemperatureMiddle,
+				TemperatureRight, SBCTemperature, Voltage3VSB, VoltageAVCC, VoltageBattery, VoltageCore1, VoltageCore2,
+				VoltageMinus12, VoltageMinus5, VoltagePlus12, VoltagePlus3_3, VoltagePlus5, VoltageVTT );
+			hwmonitorApi.RegisterChassisStatusCB( chassisHandle, watched, Array.ConvertAll( watched, _ => new ChassisStatusUpdatedDelegate( OnStatusUpdated ) ) );
 		}
 
 		#endregion // Constructors

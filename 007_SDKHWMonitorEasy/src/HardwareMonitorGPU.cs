@@ -30,12 +30,15 @@ namespace SDK.HWMonitorEasy
 
 			Index = gpuId;
 
-			Temperature = factory.CreateParameter( this, GpuParameter.GPU_TEMP );
-			FanSpeed = factory.CreateParameter( this, GpuParameter.GPU_FAN );
+			Temperature = factory.CreateParameter( this, GpuParameter.GPU_TEMPERATURE );
+			FanSpeed = factory.CreateParameter( this, GpuParameter.GPU_FAN_SPEED );
 			CoreVoltage = factory.CreateParameter( this, GpuParameter.GPU_CORE_VOLTAGE );
-			CardIndex = factory.CreateParameter( this, GpuParameter.GPU_CARD_INDEX );
-			CardHandle = factory.CreateParameter( this, GpuParameter.GPU_CARD_HANDLE );
+			CardIndex = factory.CreateParameter( this, GpuParameter.GPU_PCI_CARD_INDEX );
+			CardHandle = factory.CreateParameter( this, GpuParameter.GPU_PCI_CARD_HANDLE );
 			CardModel = factory.CreateParameter( this, GpuParameter.GPU_CARD_MODEL );
+
+			var watched = WatchedParameters( Temperature, FanSpeed, CoreVoltage, CardIndex, CardHandle, CardModel );
+			hwmonitorApi.RegisterGpuStatusCB( gpuHandle, watched, Array.ConvertAll( watched, _ => new GpuStatusUpdatedDelegate( OnStatusUpdated ) ) );
 		}
 
 		#endregion // Constructors
@@ -72,8 +75,8 @@ namespace SDK.HWMonitorEasy
 				//  MONITORPARAM_GPU_CARD_HANDLE   = 4
 
 				if(HME.ErrorCode == 19988484)
-					return param == GpuParameter.GPU_CARD_INDEX ||
-					       param == GpuParameter.GPU_CARD_HANDLE;
+					return param == GpuParameter.GPU_PCI_CARD_INDEX ||
+					       param == GpuParameter.GPU_PCI_CARD_HANDLE;
 
 				throw;
 			}

@@ -11,7 +11,8 @@ namespace SDK.HWMonitorEasy
 
 	/// <summary>
 	/// Binds one parameter to its source. Minimum and Maximum are read once at construction.
-	/// Current queries the device on every access and may throw.
+	/// Current queries the device on every access and may throw; a change reported by the source
+	/// raises PropertyChanged for Current.
 	/// </summary>
 	public class HardwareMonitorParameter<ParamT> : IHardwareMonitorParameter<ParamT>
 	{
@@ -21,6 +22,12 @@ namespace SDK.HWMonitorEasy
 			Parameter = param;
 			Minimum = source.GetParameterMinValue( param );
 			Maximum = source.GetParameterMaxValue( param );
+			// The source reports each change of its readings; this one's is a change of Current.
+			source.ParameterChanged += ( sender, args ) =>
+			{
+				if( Equals( args.Parameter, Parameter ) )
+					PropertyChanged?.Invoke( this, new PropertyChangedEventArgs( nameof( Current ) ) );
+			};
 		}
 
 		#region IHardwareMonitorParameter<ParamT> Members

@@ -28,12 +28,12 @@ namespace SDK.HWMonitorEasy
             this.Name = hwmonitorApi.GetSqxName(sqxCardId);
             // Each reading is created with this instance as its source, so its current, minimum
             // and maximum come from the overrides below.
-            this.BoardTemperature = factory.CreateParameter(this, SqxParameter.SQX_Temperature);
-            this.CPU1Temperature = factory.CreateParameter(this, SqxParameter.SQX_CPU1_Temperature);
-            this.CPU2Temperature = factory.CreateParameter(this, SqxParameter.SQX_CPU2_Temperature);
-            this.CPU3Temperature = factory.CreateParameter(this, SqxParameter.SQX_CPU3_Temperature);
-            this.CPU4Temperature = factory.CreateParameter(this, SqxParameter.SQX_CPU4_Temperature);
-            this.PCIBus = factory.CreateParameter(this, SqxParameter.SQX_PCI_Bus);
+            this.BoardTemperature = factory.CreateParameter(this, SqxParameter.SQX_BOARD_TEMPERATURE);
+            this.CPU1Temperature = factory.CreateParameter(this, SqxParameter.SQX_CORE_CPU_1_TEMPERATURE);
+            this.CPU2Temperature = factory.CreateParameter(this, SqxParameter.SQX_CORE_CPU_2_TEMPERATURE);
+            this.CPU3Temperature = factory.CreateParameter(this, SqxParameter.SQX_CORE_CPU_3_TEMPERATURE);
+            this.CPU4Temperature = factory.CreateParameter(this, SqxParameter.SQX_CORE_CPU_4_TEMPERATURE);
+            this.PCIBus = factory.CreateParameter(this, SqxParameter.SQX_PCI_BUS);
         }
 
         public HardwareMonitorManaged HWMonitorAPI { get; }
@@ -104,14 +104,14 @@ namespace SDK.HWMonitorEasy
         {
             switch (param)
             {
-                case SqxParameter.SQX_Temperature:
-                    return this.GetParameterValue(SqxParameter.SQX_Temperature_Max);
-                case SqxParameter.SQX_CPU1_Temperature:
-                case SqxParameter.SQX_CPU2_Temperature:
-                case SqxParameter.SQX_CPU3_Temperature:
-                case SqxParameter.SQX_CPU4_Temperature:
-                    return this.GetParameterValue(SqxParameter.SQX_CPUx_Max_temperature);
-                case SqxParameter.SQX_PCI_Bus:
+                case SqxParameter.SQX_BOARD_TEMPERATURE:
+                    return this.GetParameterValue(SqxParameter.SQX_BOARD_MAX_TEMPERATURE);
+                case SqxParameter.SQX_CORE_CPU_1_TEMPERATURE:
+                case SqxParameter.SQX_CORE_CPU_2_TEMPERATURE:
+                case SqxParameter.SQX_CORE_CPU_3_TEMPERATURE:
+                case SqxParameter.SQX_CORE_CPU_4_TEMPERATURE:
+                    return this.GetParameterValue(SqxParameter.SQX_CORE_CPU_MAX_TEMPERATURE);
+                case SqxParameter.SQX_PCI_BUS:
                     return 255;
             }
 
@@ -125,14 +125,14 @@ namespace SDK.HWMonitorEasy
         {
             switch (param)
             {
-                case SqxParameter.SQX_Temperature:
-                    return this.GetParameterValue(SqxParameter.SQX_Temperature_Min);
-                case SqxParameter.SQX_CPU1_Temperature:
-                case SqxParameter.SQX_CPU2_Temperature:
-                case SqxParameter.SQX_CPU3_Temperature:
-                case SqxParameter.SQX_CPU4_Temperature:
-                    return this.GetParameterValue(SqxParameter.SQX_CPUx_Min_temperature);
-                case SqxParameter.SQX_PCI_Bus:
+                case SqxParameter.SQX_BOARD_TEMPERATURE:
+                    return this.GetParameterValue(SqxParameter.SQX_BOARD_MIN_TEMPERATURE);
+                case SqxParameter.SQX_CORE_CPU_1_TEMPERATURE:
+                case SqxParameter.SQX_CORE_CPU_2_TEMPERATURE:
+                case SqxParameter.SQX_CORE_CPU_3_TEMPERATURE:
+                case SqxParameter.SQX_CORE_CPU_4_TEMPERATURE:
+                    return this.GetParameterValue(SqxParameter.SQX_CORE_CPU_MIN_TEMPERATURE);
+                case SqxParameter.SQX_PCI_BUS:
                     return 0;
             }
 

@@ -32,10 +32,10 @@ namespace SDK.HWMonitorEasy
                 Trace.WriteLine(string.Format("Could not get vision name - HWMonitor returned error: {0}", ex.ErrorCode));
             }
 
-            this.Temperature = factory.CreateParameter(this, VisionParameter.HWM_VISION_TEMPERATURE);
-            this.Type = factory.CreateParameter(this, VisionParameter.HWM_VISION_TYPE);
-            this.PCIBus = factory.CreateParameter(this, VisionParameter.HWM_VISION_PCI_BUS);
-            this.PCIInfo = factory.CreateParameter(this, VisionParameter.HWM_VISION_PCI_INFO);
+            this.Temperature = factory.CreateParameter(this, VisionParameter.VISION_TEMPERATURE);
+            this.Type = factory.CreateParameter(this, VisionParameter.VISION_TYPE);
+            this.PCIBus = factory.CreateParameter(this, VisionParameter.VISION_PCI_BUS);
+            this.PCIInfo = factory.CreateParameter(this, VisionParameter.VISION_PCI_INFO);
         }
 
         public HardwareMonitorManaged HWMonitorAPI { get; }
@@ -94,9 +94,9 @@ namespace SDK.HWMonitorEasy
                 // same units; a reading of 45 becomes 45000.
                 switch (param)
                 {
-                    case VisionParameter.HWM_VISION_TEMPERATURE:
-                    case VisionParameter.HWM_VISION_MAX_TEMPERATURE:
-                    case VisionParameter.HWM_VISION_MIN_TEMPERATURE:
+                    case VisionParameter.VISION_TEMPERATURE:
+                    case VisionParameter.VISION_MAX_TEMPERATURE:
+                    case VisionParameter.VISION_MIN_TEMPERATURE:
                         result *= 1000;
                         break;
                 }
@@ -117,9 +117,9 @@ namespace SDK.HWMonitorEasy
         {
             switch (param)
             {
-                case VisionParameter.HWM_VISION_TEMPERATURE:
-                    return this.GetParameterValue(VisionParameter.HWM_VISION_MAX_TEMPERATURE);
-                case VisionParameter.HWM_VISION_PCI_BUS:
+                case VisionParameter.VISION_TEMPERATURE:
+                    return this.GetParameterValue(VisionParameter.VISION_MAX_TEMPERATURE);
+                case VisionParameter.VISION_PCI_BUS:
                     return 255;
             }
 
@@ -130,9 +130,9 @@ namespace SDK.HWMonitorEasy
         {
             switch (param)
             {
-                case VisionParameter.HWM_VISION_TEMPERATURE:
-                    return this.GetParameterValue(VisionParameter.HWM_VISION_MIN_TEMPERATURE);
-                case VisionParameter.HWM_VISION_PCI_BUS:
+                case VisionParameter.VISION_TEMPERATURE:
+                    return this.GetParameterValue(VisionParameter.VISION_MIN_TEMPERATURE);
+                case VisionParameter.VISION_PCI_BUS:
                     return 0;
             }
 
