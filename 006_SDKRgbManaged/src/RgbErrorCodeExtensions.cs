@@ -1,5 +1,3 @@
-using SDK.Resources;
-
 namespace SDK.RgbManaged
 {
 	public static class RgbErrorCodeExtensions

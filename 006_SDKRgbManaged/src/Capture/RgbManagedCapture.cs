@@ -251,6 +251,8 @@ namespace SDK.RgbManaged.Capture
             openCapture.ThrowIfNull("openCapture");
             RgbErrorCode valueReturned = this.wrapper.CloseInput(openCapture.DangerousGetHandle());
             valueReturned.ThrowIfError(this.ComponentName);
+            // The input is closed: the handle's finalizer must not close it again.
+            openCapture.SetHandleAsInvalid();
         }
 
         public virtual void ChainOutputBuffer(RgbSafeHandle openCapture, IntPtr bitmapInfo, IntPtr bitmapBits)

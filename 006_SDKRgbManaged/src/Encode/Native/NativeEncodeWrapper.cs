@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using SDK.RgbManaged.Priority.Native;
 
 namespace SDK.RgbManaged.Encode.Native
 {
