@@ -26,7 +26,19 @@ namespace DiagnosticSuite.Tests
 
         public string Path { get; }
 
-        public void Write(string contents) => File.WriteAllText(Path, contents);
+        /// <summary>
+        /// Replaces the file at once, so that a stand-in reading it meanwhile sees the old or the
+        /// new contents, never a part.
+        /// </summary>
+        public void Write(string contents)
+        {
+            var next = Path + ".next";
+            File.WriteAllText(next, contents);
+            if (File.Exists(Path))
+                File.Replace(next, Path, null);
+            else
+                File.Move(next, Path);
+        }
 
         public void Dispose()
         {

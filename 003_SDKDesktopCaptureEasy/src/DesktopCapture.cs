@@ -49,6 +49,8 @@ namespace SDK.DesktopCaptureEasy
                 // whichever is set last.
                 if (bitmap != null)
                 {
+                    // The bitmap is still locked by the setup for the earlier area.
+                    FreePointers();
                     DesktopCaptureSetup();
                 }
             }
