@@ -12,7 +12,6 @@ using Diagnostics.Shared.Navigation;
 using Diagnostics.Shared.Services;
 using Diagnostics.Shared.Validation;
 using Diagnostics.Shared.Validation.Rules;
-using Diagnostics.Shared.Values;
 using Diagnostics.ViewModels.Pages;
 
 namespace Diagnostics.ViewModels

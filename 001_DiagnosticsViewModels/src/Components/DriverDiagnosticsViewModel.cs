@@ -1,7 +1,7 @@
 namespace Diagnostics.ViewModels.Components
 {
     using System;
-    using Model.SystemSoftwareDiagnostics;
+    using static Diagnostics.Model.SystemSoftwareDiagnostics;
     using Shared.Validation;
     using Shared.Validation.Rules;
 

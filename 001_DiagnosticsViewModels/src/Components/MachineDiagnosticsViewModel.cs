@@ -1,6 +1,6 @@
 using Diagnostics.Model;
-using Diagnostics.Model.SystemHardwareDiagnostics;
-using Diagnostics.Model.SystemSoftwareDiagnostics;
+using static Diagnostics.Model.SystemHardwareDiagnostics;
+using static Diagnostics.Model.SystemSoftwareDiagnostics;
 using Diagnostics.Shared.Validation;
 using System;
 

@@ -1,5 +1,5 @@
 using Diagnostics.Model;
-using Diagnostics.Model.SystemSoftwareDiagnostics;
+using static Diagnostics.Model.SystemSoftwareDiagnostics;
 using Diagnostics.Shared.Validation;
 using System;
 

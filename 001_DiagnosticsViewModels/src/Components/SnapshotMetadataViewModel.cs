@@ -1,5 +1,5 @@
 using Diagnostics.Model;
-using Diagnostics.Model.SystemDiagnosticsSnapshot;
+using static Diagnostics.Model.SystemDiagnosticsSnapshot;
 using Diagnostics.Shared.Validation;
 using System;
 

@@ -313,7 +313,7 @@ namespace Diagnostics.ViewModels.Pages
 
             // Temperature is checked as a hardware field against the temperature parameter
             // together with this card's Information; a null temperature is passed through as-is.
-            AddValidatedHardwareField(nameof(Temperature), VisionParameter.GN_OEM_PARAM_TEMPERATURE, Information, () => Temperature);
+            AddValidatedHardwareField(nameof(Temperature), VisionParameter.VISION_TEMPERATURE, Information, () => Temperature);
 
             // ExpectedInputCount and Temperature are kept apart from the device overview group
             // because they are validated by state only.

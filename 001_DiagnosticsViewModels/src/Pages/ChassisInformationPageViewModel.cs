@@ -335,24 +335,24 @@ namespace Diagnostics.ViewModels.Pages
             AddValidatedField("BackPanel");
 
             // temperatures
-            AddValidatedHardwareField(nameof(LeftTemperature), ChassisParameter.LeftTemperature, Information, _motherboardInformation, () => LeftTemperature);
-            AddValidatedHardwareField(nameof(MiddleTemperature), ChassisParameter.MiddleTemperature, Information, _motherboardInformation, () => MiddleTemperature);
-            AddValidatedHardwareField(nameof(RightTemperature), ChassisParameter.RightTemperature, Information, _motherboardInformation, () => RightTemperature);
+            AddValidatedHardwareField(nameof(LeftTemperature), ChassisParameter.TEMP_LEFT, Information, _motherboardInformation, () => LeftTemperature);
+            AddValidatedHardwareField(nameof(MiddleTemperature), ChassisParameter.TEMP_MIDDLE, Information, _motherboardInformation, () => MiddleTemperature);
+            AddValidatedHardwareField(nameof(RightTemperature), ChassisParameter.TEMP_RIGHT, Information, _motherboardInformation, () => RightTemperature);
             AddToGroup("Temperatures", nameof(LeftTemperature), nameof(MiddleTemperature), nameof(RightTemperature));
 
             // fan speeds
-            AddValidatedHardwareField(nameof(LeftFanSpeed), ChassisParameter.LeftFanSpeed, Information, _motherboardInformation, () => LeftFanSpeed);
-            AddValidatedHardwareField(nameof(MiddleFanSpeed), ChassisParameter.MiddleFanSpeed, Information, _motherboardInformation, () => MiddleFanSpeed);
-            AddValidatedHardwareField(nameof(RightFanSpeed), ChassisParameter.RightFanSpeed, Information, _motherboardInformation, () => RightFanSpeed);
+            AddValidatedHardwareField(nameof(LeftFanSpeed), ChassisParameter.FAN_LEFT, Information, _motherboardInformation, () => LeftFanSpeed);
+            AddValidatedHardwareField(nameof(MiddleFanSpeed), ChassisParameter.FAN_MIDDLE, Information, _motherboardInformation, () => MiddleFanSpeed);
+            AddValidatedHardwareField(nameof(RightFanSpeed), ChassisParameter.FAN_RIGHT, Information, _motherboardInformation, () => RightFanSpeed);
             AddToGroup("FanSpeeds", nameof(LeftFanSpeed), nameof(MiddleFanSpeed), nameof(RightFanSpeed));
 
             // PSU fields
-            AddValidatedHardwareField(nameof(PsuTemperature), ChassisPsuParameter.Temperature, _motherboardInformation, () => PsuTemperature);
-            AddValidatedHardwareField(nameof(PsuVoltagePlus12), ChassisPsuParameter.VoltagePlus12, _motherboardInformation, () => PsuVoltagePlus12);
-            AddValidatedHardwareField(nameof(PsuVoltagePlus3_3), ChassisPsuParameter.VoltagePlus33, _motherboardInformation, () => PsuVoltagePlus3_3);
-            AddValidatedHardwareField(nameof(PsuVoltage5VSB), ChassisPsuParameter.Voltage5Vsb, _motherboardInformation, () => PsuVoltage5VSB);
-            AddValidatedHardwareField(nameof(PsuVoltagePlus5), ChassisPsuParameter.VoltagePlus5, _motherboardInformation, () => PsuVoltagePlus5);
-            AddValidatedHardwareField(nameof(PsuVoltagePlus1_8), ChassisPsuParameter.VoltagePlus18, _motherboardInformation, () => PsuVoltagePlus1_8);
+            AddValidatedHardwareField(nameof(PsuTemperature), ChassisPsuParameter.CHASSIS_PSU_TEMPERATURE, _motherboardInformation, () => PsuTemperature);
+            AddValidatedHardwareField(nameof(PsuVoltagePlus12), ChassisPsuParameter.CHASSIS_PSU_VOLTAGE_PLUS_12, _motherboardInformation, () => PsuVoltagePlus12);
+            AddValidatedHardwareField(nameof(PsuVoltagePlus3_3), ChassisPsuParameter.CHASSIS_PSU_VOLTAGE_PLUS_3_3, _motherboardInformation, () => PsuVoltagePlus3_3);
+            AddValidatedHardwareField(nameof(PsuVoltage5VSB), ChassisPsuParameter.CHASSIS_PSU_VOLTAGE_5VSB, _motherboardInformation, () => PsuVoltage5VSB);
+            AddValidatedHardwareField(nameof(PsuVoltagePlus5), ChassisPsuParameter.CHASSIS_PSU_VOLTAGE_PLUS_5, _motherboardInformation, () => PsuVoltagePlus5);
+            AddValidatedHardwareField(nameof(PsuVoltagePlus1_8), ChassisPsuParameter.CHASSIS_PSU_VOLTAGE_PLUS_1_8, _motherboardInformation, () => PsuVoltagePlus1_8);
             AddToGroup("PowerSupply", 
                 nameof(PsuTemperature),
                 nameof(PsuVoltagePlus12),

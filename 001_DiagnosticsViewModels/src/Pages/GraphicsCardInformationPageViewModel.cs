@@ -220,9 +220,9 @@ namespace Diagnostics.ViewModels.Pages
 
             AddToGroup("DeviceOverview", nameof(DeviceCode), nameof(Serial), nameof(BiosVersion), nameof(DriverStatus));
 
-            AddValidatedHardwareField(nameof(Temperature), GpuParameter.Temperature, Information, () => Temperature);
-            AddValidatedHardwareField(nameof(FanSpeed), GpuParameter.FanSpeed, Information, () => FanSpeed);
-            AddValidatedHardwareField(nameof(CoreVoltage), GpuParameter.CoreVoltage, Information, () => CoreVoltage);
+            AddValidatedHardwareField(nameof(Temperature), GpuParameter.GPU_TEMPERATURE, Information, () => Temperature);
+            AddValidatedHardwareField(nameof(FanSpeed), GpuParameter.GPU_FAN_SPEED, Information, () => FanSpeed);
+            AddValidatedHardwareField(nameof(CoreVoltage), GpuParameter.GPU_CORE_VOLTAGE, Information, () => CoreVoltage);
 
             AddToGroup("Hardware", nameof(Temperature), nameof(FanSpeed), nameof(CoreVoltage));
         }

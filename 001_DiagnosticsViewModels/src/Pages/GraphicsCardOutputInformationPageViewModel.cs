@@ -11,7 +11,6 @@ using Diagnostics.Shared.Navigation;
 using Diagnostics.Shared.Services;
 using Diagnostics.Shared.Utilities;
 using Diagnostics.Shared.Validation;
-using Diagnostics.Shared.Validation.Messages;
 using Diagnostics.Shared.Validation.Rules;
 using Diagnostics.ViewModels.Components;
 using Diagnostics.ViewModels.Utilities;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Diagnostics.Shared.Model.HardwareInformation;
-using Diagnostics.Model.SystemHardwareDiagnostics;
+using static Diagnostics.Model.SystemHardwareDiagnostics;
 using Diagnostics.Shared.Validation;
 using SDK.HWMonitorManaged;
 
@@ -397,7 +397,7 @@ namespace Diagnostics.ViewModels.Pages
                 // Cores are checked against the CoreTemperature limits under the "default" key,
                 // not against the chassis and motherboard limits used for the other readings. The
                 // value is cast to float? to match the nullable getter the rule expects.
-                AddValidatedHardwareField("Temperature", CpuParameter.CoreTemperature, "default", () => (float?)Temperature);
+                AddValidatedHardwareField("Temperature", CpuParameter.CPU_TEMPERATURE, "default", () => (float?)Temperature);
             }
         }
 
@@ -409,7 +409,7 @@ namespace Diagnostics.ViewModels.Pages
         {
             // The SBC temperature uses the SpecialTemp4 chassis limit, resolved from the stored
             // backplane and motherboard information.
-            AddValidatedHardwareField("SbcTemperature", ChassisParameter.SpecialTemp4, _backplaneInformation, _motherboardInformation, () => SbcTemperature);
+            AddValidatedHardwareField("SbcTemperature", ChassisParameter.TEMP_SBC, _backplaneInformation, _motherboardInformation, () => SbcTemperature);
             AddToGroup("Temperatures", "SbcTemperature");
 
             for (var i = 0; i < ProcessorTemperatures.Count; i++)
@@ -420,17 +420,17 @@ namespace Diagnostics.ViewModels.Pages
 
             // Each rail is paired with its chassis parameter by position. Swapping two entries
             // would check a rail against another rail's limits without any error.
-            AddValidatedHardwareField("Voltage3VSB", ChassisParameter.Vsb3_3, _backplaneInformation, _motherboardInformation, () => Voltage3VSB);
-            AddValidatedHardwareField("VoltageAVCC", ChassisParameter.AVcc, _backplaneInformation, _motherboardInformation, () => VoltageAVCC);
-            AddValidatedHardwareField("VoltageBattery", ChassisParameter.VBat, _backplaneInformation, _motherboardInformation, () => VoltageBattery);
-            AddValidatedHardwareField("VoltageCore1", ChassisParameter.Core1, _backplaneInformation, _motherboardInformation, () => VoltageCore1);
-            AddValidatedHardwareField("VoltageCore2", ChassisParameter.Core2, _backplaneInformation, _motherboardInformation, () => VoltageCore2);
-            AddValidatedHardwareField("VoltageMinus12", ChassisParameter.Minus12V, _backplaneInformation, _motherboardInformation, () => VoltageMinus12);
-            AddValidatedHardwareField("VoltageMinus5", ChassisParameter.Minus5V, _backplaneInformation, _motherboardInformation, () => VoltageMinus5);
-            AddValidatedHardwareField("VoltagePlus12", ChassisParameter.Plus12V, _backplaneInformation, _motherboardInformation, () => VoltagePlus12);
-            AddValidatedHardwareField("VoltagePlus5", ChassisParameter.Plus5V, _backplaneInformation, _motherboardInformation, () => VoltagePlus5);
-            AddValidatedHardwareField("VoltagePlus3_3", ChassisParameter.Plus3_3V, _backplaneInformation, _motherboardInformation, () => VoltagePlus3_3);
-            AddValidatedHardwareField("VoltageVTT", ChassisParameter.Vtt, _backplaneInformation, _motherboardInformation, () => VoltageVTT);
+            AddValidatedHardwareField("Voltage3VSB", ChassisParameter.VOLTAGE_3VSB, _backplaneInformation, _motherboardInformation, () => Voltage3VSB);
+            AddValidatedHardwareField("VoltageAVCC", ChassisParameter.VOLTAGE_AVCC, _backplaneInformation, _motherboardInformation, () => VoltageAVCC);
+            AddValidatedHardwareField("VoltageBattery", ChassisParameter.VOLTAGE_BATTERY, _backplaneInformation, _motherboardInformation, () => VoltageBattery);
+            AddValidatedHardwareField("VoltageCore1", ChassisParameter.VOLTAGE_CORE_1, _backplaneInformation, _motherboardInformation, () => VoltageCore1);
+            AddValidatedHardwareField("VoltageCore2", ChassisParameter.VOLTAGE_CORE_2, _backplaneInformation, _motherboardInformation, () => VoltageCore2);
+            AddValidatedHardwareField("VoltageMinus12", ChassisParameter.VOLTAGE_MINUS12, _backplaneInformation, _motherboardInformation, () => VoltageMinus12);
+            AddValidatedHardwareField("VoltageMinus5", ChassisParameter.VOLTAGE_MINUS5, _backplaneInformation, _motherboardInformation, () => VoltageMinus5);
+            AddValidatedHardwareField("VoltagePlus12", ChassisParameter.VOLTAGE_PLUS12, _backplaneInformation, _motherboardInformation, () => VoltagePlus12);
+            AddValidatedHardwareField("VoltagePlus5", ChassisParameter.VOLTAGE_PLUS5, _backplaneInformation, _motherboardInformation, () => VoltagePlus5);
+            AddValidatedHardwareField("VoltagePlus3_3", ChassisParameter.VOLTAGE_PLUS3_3, _backplaneInformation, _motherboardInformation, () => VoltagePlus3_3);
+            AddValidatedHardwareField("VoltageVTT", ChassisParameter.VOLTAGE_VTT, _backplaneInformation, _motherboardInformation, () => VoltageVTT);
 
             // Group membership is by name, so every name here must already have been registered by
             // AddValidatedHardwareField above.

@@ -404,11 +404,11 @@ namespace Diagnostics.ViewModels.Pages
 
             AddToGroup("Utilisation", nameof(Load));
 
-            AddValidatedHardwareField(nameof(BoardTemperature), SqxParameter.BoardTemperature, Information, () => BoardTemperature);
-            AddValidatedHardwareField(nameof(Cpu1Temperature), SqxParameter.CpuTemperature1, Information, () => Cpu1Temperature);
-            AddValidatedHardwareField(nameof(Cpu2Temperature), SqxParameter.CpuTemperature2, Information, () => Cpu2Temperature);
-            AddValidatedHardwareField(nameof(Cpu3Temperature), SqxParameter.CpuTemperature3, Information, () => Cpu3Temperature);
-            AddValidatedHardwareField(nameof(Cpu4Temperature), SqxParameter.CpuTemperature4, Information, () => Cpu4Temperature);
+            AddValidatedHardwareField(nameof(BoardTemperature), SqxParameter.SQX_BOARD_TEMPERATURE, Information, () => BoardTemperature);
+            AddValidatedHardwareField(nameof(Cpu1Temperature), SqxParameter.SQX_CORE_CPU_1_TEMPERATURE, Information, () => Cpu1Temperature);
+            AddValidatedHardwareField(nameof(Cpu2Temperature), SqxParameter.SQX_CORE_CPU_2_TEMPERATURE, Information, () => Cpu2Temperature);
+            AddValidatedHardwareField(nameof(Cpu3Temperature), SqxParameter.SQX_CORE_CPU_3_TEMPERATURE, Information, () => Cpu3Temperature);
+            AddValidatedHardwareField(nameof(Cpu4Temperature), SqxParameter.SQX_CORE_CPU_4_TEMPERATURE, Information, () => Cpu4Temperature);
 
             AddToGroup("Hardware", nameof(BoardTemperature), nameof(Cpu1Temperature), nameof(Cpu2Temperature), nameof(Cpu3Temperature), nameof(Cpu4Temperature));
 
