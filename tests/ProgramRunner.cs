@@ -9,7 +9,7 @@ namespace DiagnosticSuite.Tests
     /// </summary>
     internal static class ProgramRunner
     {
-        public static Process Start(string exe, string arguments)
+        public static Process Start(string exe, string arguments, Action<ProcessStartInfo> configure = null)
         {
             var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe);
             var onMono = Type.GetType("Mono.Runtime") != null;
@@ -19,6 +19,7 @@ namespace DiagnosticSuite.Tests
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
             };
+            configure?.Invoke(info);
             return Process.Start(info);
         }
 
