@@ -4,22 +4,22 @@ using System.Net;
 namespace Diagnostics.Inspectors.DecodeCards
 {
     /// <summary>
-    /// A network port of an SQX card; Type null or Address Any is an invalid port.
+    /// A network port of an SQX card; Type null or Address Any is an invalid port, null unknown.
     /// </summary>
     [Serializable]
     public class SqxNetworkPortDiagnostics
     {
         public string Type { get; set; }
 
-        public IPAddress Address { get; set; } = IPAddress.Any;
+        public IPAddress Address { get; set; }
 
-        public IPAddress Netmask { get; set; } = IPAddress.Any;
+        public IPAddress Netmask { get; set; }
 
-        public IPAddress Gateway { get; set; } = IPAddress.Any;
+        public IPAddress Gateway { get; set; }
 
-        public IPAddress PrimaryDns { get; set; } = IPAddress.Any;
+        public IPAddress PrimaryDns { get; set; }
 
-        public IPAddress AlternateDns { get; set; } = IPAddress.Any;
+        public IPAddress AlternateDns { get; set; }
 
         /// <summary>
         /// The port's MAC address bytes.
