@@ -150,8 +150,11 @@ namespace SDK.HWMonitorEasy
 		/// </summary>
 		public HardwareMonitorPCILocation GetLocation()
 		{
-			// Requires CardHandle to be non-null, which holds only if the factory found it
-			// supported. Current is read live on each of these three lines.
+			// Without a card handle reading, every part of the location is unknown. Current is read
+			// live on each of these three lines.
+			if( CardHandle == null )
+				return new HardwareMonitorPCILocation();
+
 			int bus = ( CardHandle.Current & 0xFFFF ) >> 8;
 			int device = ( ( CardHandle.Current & 0xFFFF ) >> 3 ) & 0x1F;
 			int function = CardHandle.Current & 0xFFFF & 0x7;

@@ -55,10 +55,16 @@ namespace SDK.HWMonitorEasy
         public IHardwareMonitorParameter<SqxParameter> PCIBus { get; }
 
         /// <summary>
-        /// Only the bus is known for SQX cards; device and function stay null.
+        /// Only the bus is known for SQX cards; device and function stay null, and so does the bus
+        /// without a bus reading.
         /// </summary>
         public HardwareMonitorPCILocation GetLocation()
         {
+            if (this.PCIBus == null)
+            {
+                return new HardwareMonitorPCILocation();
+            }
+
             return new HardwareMonitorPCILocation(bus: this.PCIBus.Current);
         }
 

@@ -90,6 +90,7 @@ VISION_PCI_INFO 0x00050002
                 monitor.Initialize();
 
                 Assert.Equal(new HardwareMonitorPCILocation(1, 3, 0), monitor.GPUs[0].GetLocation());
+                Assert.Equal(new HardwareMonitorPCILocation(), monitor.GPUs[1].GetLocation()); // no card handle
                 Assert.Equal(new HardwareMonitorPCILocation(4), monitor.SQX[0].GetLocation());
                 Assert.Equal(new HardwareMonitorPCILocation(5, 2), monitor.Vision[0].GetLocation());
             }

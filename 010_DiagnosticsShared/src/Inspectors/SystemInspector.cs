@@ -140,9 +140,9 @@ namespace Diagnostics.Inspectors
             }
             machine.ProcessorCoreTemperatures = monitor.CPUs.Where(cpu => cpu.Temperature != null).Select(cpu => (float)cpu.Temperature.Current).ToArray();
 
-            // The GPUs of one card share its PCI location.
+            // The GPUs of one card share its PCI location; a GPU of unknown location is a card.
             var cardType = monitor.GPUs.Count > 0 ? monitor.HWMonitorAPI.GetGpuCardType().ToString() : null;
-            foreach (var card in monitor.GPUs.GroupBy(gpu => gpu.CardHandle != null ? gpu.GetLocation() : null))
+            foreach (var card in monitor.GPUs.GroupBy(gpu => gpu.GetLocation().Bus != null ? (object)gpu.GetLocation() : gpu))
             {
                 var gpu = card.First();
                 Place(diagnostics, new GraphicsCardDiagnostics
@@ -152,7 +152,7 @@ namespace Diagnostics.Inspectors
                     Temperature = Read(gpu.Temperature),
                     FanSpeed = Read(gpu.FanSpeed),
                     CoreVoltage = Read(gpu.CoreVoltage),
-                }, card.Key);
+                }, gpu.GetLocation());
             }
             foreach (var sqx in monitor.SQX)
             {
@@ -165,7 +165,7 @@ namespace Diagnostics.Inspectors
                     Cpu2Temperature = Read(sqx.CPU2Temperature),
                     Cpu3Temperature = Read(sqx.CPU3Temperature),
                     Cpu4Temperature = Read(sqx.CPU4Temperature),
-                }, sqx.PCIBus != null ? sqx.GetLocation() : null);
+                }, sqx.GetLocation());
             }
             foreach (var vision in monitor.Vision)
             {
