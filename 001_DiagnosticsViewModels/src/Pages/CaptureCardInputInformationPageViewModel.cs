@@ -8,7 +8,7 @@
  using Diagnostics.Resources;
  using Diagnostics.ViewModels.Components;
  using Diagnostics.ViewModels.Utilities;
-  using Diagnostics.Shared.Navigation;
+ using Diagnostics.Shared.Navigation;
  using Diagnostics.Shared.Validation;
  using Diagnostics.Shared.Validation.Rules;
  using Diagnostics.Shared.ViewModel;
