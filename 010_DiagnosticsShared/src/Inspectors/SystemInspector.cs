@@ -142,9 +142,10 @@ namespace Diagnostics.Inspectors
 
             // The GPUs of one card share its PCI location; a GPU of unknown location is a card.
             var cardType = monitor.GPUs.Count > 0 ? monitor.HWMonitorAPI.GetGpuCardType().ToString() : null;
-            foreach (var card in monitor.GPUs.GroupBy(gpu => gpu.GetLocation().Bus != null ? (object)gpu.GetLocation() : gpu))
+            foreach (var card in monitor.GPUs.Select(gpu => (Gpu: gpu, Location: gpu.GetLocation()))
+                .GroupBy(gpu => gpu.Location.Bus != null ? (object)gpu.Location : gpu.Gpu))
             {
-                var gpu = card.First();
+                var (gpu, location) = card.First();
                 Place(diagnostics, new GraphicsCardDiagnostics
                 {
                     CardName = cardType,
@@ -152,7 +153,7 @@ namespace Diagnostics.Inspectors
                     Temperature = Read(gpu.Temperature),
                     FanSpeed = Read(gpu.FanSpeed),
                     CoreVoltage = Read(gpu.CoreVoltage),
-                }, gpu.GetLocation());
+                }, location);
             }
             foreach (var sqx in monitor.SQX)
             {
