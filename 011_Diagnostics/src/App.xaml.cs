@@ -11,7 +11,8 @@ namespace Diagnostics
     /// The diagnostics viewer: Diagnostics.exe shows this machine, "--snapshot file" a snapshot
     /// file, "--host name --port basePort" a remote machine (the arguments of
     /// DiagnosticSuiteLauncher). It creates the services and the main window's view model, shows
-    /// the first diagnostics, then refreshes a machine's every RefreshDelay, off the UI thread.
+    /// the first diagnostics, then refreshes a machine's every RefreshDelay: they are fetched off the
+    /// UI thread and handed to the view models on it.
     /// </summary>
     public partial class App : Application
     {
@@ -55,12 +56,9 @@ namespace Diagnostics
                 while (source.Snapshot == null)
                 {
                     await Task.Delay(settingsService.GetRefreshDelay());
-                    await Task.Run(() =>
-                    {
-                        var next = source.GetDiagnostics();
-                        snapshotsService.CurrentDiagnostics = next;
-                        systemDiagnostics.OnDiagnosticsUpdated(next);
-                    });
+                    var next = await Task.Run(() => source.GetDiagnostics());
+                    snapshotsService.CurrentDiagnostics = next;
+                    systemDiagnostics.OnDiagnosticsUpdated(next);
                 }
             }
             catch (Exception ex)
