@@ -21,9 +21,9 @@ namespace SDK.HWMonitorManaged
 
         public ChassisPsuInformation(PsuInformation psuInformation)
         {
-            // The cast happens before scaling, so any fraction is dropped first. For example, 41.7
-            // gives 41 and then 41000.
-            Temperature = (int)psuInformation.Temperature * 1000;
+            // The temperature is scaled by 1000 before the cast, as the voltages are, so 41.7 gives
+            // 41700.
+            Temperature = (int)(psuInformation.Temperature * 1000f);
             // Voltage index 0 is never read. Each reading is scaled by 1000 and truncated toward
             // zero, so 12.05 gives 12050.
             VoltagePlus12 = (int)(psuInformation.Voltage[1] * 1000f);

@@ -73,7 +73,8 @@ typedef struct { int kind, index, param; int32_t last; status_callback callback;
 
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static watch watches[MAX_WATCHES];
-static int watch_count, watcher_started, watchdog_set, watchdog_status;
+static int watch_count, watcher_started, watcher_stop, watchdog_set, watchdog_status;
+static pthread_t watcher_thread;
 static uint32_t watchdog_timeout;
 
 static int parameter_index(int kind, const char *name)
@@ -226,7 +227,8 @@ static int close_device(int kind, void *handle)
     return NO_ERROR;
 }
 
-/* Reads the file every 200 ms and calls the callback of each watched reading that changed. */
+/* Reads the file every 200 ms and calls the callback of each watched reading that changed, until
+   the library is freed. */
 static void *watcher(void *unused)
 {
     (void)unused;
@@ -235,6 +237,10 @@ static void *watcher(void *unused)
         usleep(200000);
         read_machine(&m);
         pthread_mutex_lock(&lock);
+        if (watcher_stop) {
+            pthread_mutex_unlock(&lock);
+            return NULL;
+        }
         for (int i = 0; i < watch_count; i++) {
             watch *w = &watches[i];
             if (w->index >= m.count[w->kind])
@@ -266,10 +272,8 @@ static int register_callbacks(int kind, void *handle, uint32_t count, const int3
                     d->readings[params[i]].value, (status_callback)callbacks[i] };
         watches[watch_count++] = w;
     }
-    if (!watcher_started) {
-        pthread_t thread;
-        watcher_started = pthread_create(&thread, NULL, watcher, NULL) == 0;
-    }
+    if (!watcher_started)
+        watcher_started = pthread_create(&watcher_thread, NULL, watcher, NULL) == 0;
     pthread_mutex_unlock(&lock);
     return NO_ERROR;
 }
@@ -288,7 +292,23 @@ static int get_name(int kind, uint32_t index, uint32_t size, char *value)
 
 /* Library */
 int HWMLoad(void **library) { *library = LIBRARY_HANDLE; return NO_ERROR; }
-int HWMFree(void *library) { return library == LIBRARY_HANDLE ? NO_ERROR : INVALID_HANDLER; }
+/* Freeing the library ends the watcher and its callbacks: a thread that has called into a program
+   may keep that program from exiting. */
+int HWMFree(void *library)
+{
+    if (library != LIBRARY_HANDLE)
+        return INVALID_HANDLER;
+    pthread_mutex_lock(&lock);
+    int started = watcher_started;
+    watcher_stop = started;
+    watcher_started = watch_count = 0;
+    pthread_mutex_unlock(&lock);
+    if (started) {
+        pthread_join(watcher_thread, NULL);
+        watcher_stop = 0;
+    }
+    return NO_ERROR;
+}
 int HWMGetPlatformType(int32_t *platform) { machine m; read_machine(&m); *platform = m.platform; return NO_ERROR; }
 
 int HWMGetLogicalDeviceLocation(uint8_t bus, uint8_t dev, uint8_t *chassis, uint8_t *slot, uint8_t *order)

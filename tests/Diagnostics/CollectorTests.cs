@@ -74,7 +74,7 @@ VISION_PCI_INFO 0x00050002
                 Assert.Equal(new[] { 0, 1 }, chassis.Select(c => c.Index));
                 Assert.Equal(2400f, chassis[0].LeftFanSpeed);
                 Assert.Equal(36000f, chassis[1].RightTemperature);
-                Assert.Equal(41000, chassis[0].PowerSupply.Temperature);
+                Assert.Equal(41700, chassis[0].PowerSupply.Temperature);
 
                 var gpu = diagnostics.DeviceTree.FindCard<GraphicsCardDiagnostics>(0, 2);
                 Assert.Equal(61000f, gpu.Temperature);

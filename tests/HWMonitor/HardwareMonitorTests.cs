@@ -105,7 +105,7 @@ VISION_PCI_INFO 0x00050002
                 monitor.Initialize();
 
                 var psu = monitor.Chassis[0].PSUInformation;
-                Assert.Equal(41000, psu.Temperature);
+                Assert.Equal(41700, psu.Temperature);
                 Assert.Equal(12050, psu.VoltagePlus12);
                 Assert.Equal(1810, psu.VoltagePlus1_8);
                 var eprom = monitor.Chassis[0].EPROMInformation;
