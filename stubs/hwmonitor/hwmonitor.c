@@ -73,7 +73,7 @@ typedef struct { int kind, index, param; int32_t last; status_callback callback;
 
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static watch watches[MAX_WATCHES];
-static int watch_count, watcher_started, watcher_stop, watchdog_set, watchdog_status;
+static int watch_count, watcher_started, watchdog_set, watchdog_status;
 static pthread_t watcher_thread;
 static uint32_t watchdog_timeout;
 
@@ -237,7 +237,7 @@ static void *watcher(void *unused)
         usleep(200000);
         read_machine(&m);
         pthread_mutex_lock(&lock);
-        if (watcher_stop) {
+        if (!watcher_started) {
             pthread_mutex_unlock(&lock);
             return NULL;
         }
@@ -300,13 +300,10 @@ int HWMFree(void *library)
         return INVALID_HANDLER;
     pthread_mutex_lock(&lock);
     int started = watcher_started;
-    watcher_stop = started;
     watcher_started = watch_count = 0;
     pthread_mutex_unlock(&lock);
-    if (started) {
+    if (started)
         pthread_join(watcher_thread, NULL);
-        watcher_stop = 0;
-    }
     return NO_ERROR;
 }
 int HWMGetPlatformType(int32_t *platform) { machine m; read_machine(&m); *platform = m.platform; return NO_ERROR; }
