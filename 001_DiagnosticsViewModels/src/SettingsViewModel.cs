@@ -296,9 +296,9 @@ namespace Diagnostics.ViewModels
                     _status = value;
                     OnPropertyChanged();
 
-                    // The demo is rebuilt from the new status even when the option is disabled,
-                    // which differs from what IsEnabled shows when it is false.
-                    ResultDemo = new ValidationResult(Status, Message);
+                    // The demo is rebuilt from the new status; a disabled option still shows None,
+                    // as IsEnabled shows it.
+                    ResultDemo = _isEnabled ? new ValidationResult(Status, Message) : new ValidationResult(ValidationStatus.None);
                     _parent.ChangesMade();
                 }
             }

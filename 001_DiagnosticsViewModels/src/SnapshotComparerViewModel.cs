@@ -130,10 +130,13 @@ namespace Diagnostics.ViewModels
             }
             private set
             {
-                // IsPerformingComparison is derived from this count, so its change notification
-                // has to be raised here.
+                // IsPerformingComparison and every command's CanExecute are derived from this
+                // count, so their change notifications have to be raised here.
                 if (ChangeAndNotify(ref _backgroundOperationCount, value))
+                {
                     OnNamedPropertyChanged("IsPerformingComparison");
+                    UpdateCommands();
+                }
             }
         }
 
@@ -205,9 +208,10 @@ namespace Diagnostics.ViewModels
                     // second.
                     var baselineSnapshot = _snapshotsService.GetSnapshot(descriptor);
 
-                    // Perform the comparison.
+                    // Perform the comparison. A result for a snapshot that is no longer selected
+                    // is dropped, so a slower earlier comparison cannot overwrite a newer one.
                     var comparisonResult = comparer.CompareSnapshots(comparingSnapshot, baselineSnapshot.Snapshot);
-                    _applicationService.Dispatcher.Invoke(() => ComparisonResult = comparisonResult);
+                    _applicationService.Dispatcher.Invoke(() => { if (descriptor == _selectedDescriptor) ComparisonResult = comparisonResult; });
                 }
                 catch (Exception ex)
                 {
@@ -223,7 +227,7 @@ namespace Diagnostics.ViewModels
                         HardwareChanges = new System.Collections.Generic.List<SnapshotHardwareChange>(),
                         Failure = ex
                     };
-                    _applicationService.Dispatcher.Invoke(() => ComparisonResult = comparisonResult);
+                    _applicationService.Dispatcher.Invoke(() => { if (descriptor == _selectedDescriptor) ComparisonResult = comparisonResult; });
                 }
                 finally
                 {
@@ -236,7 +240,7 @@ namespace Diagnostics.ViewModels
         /// <summary>
         /// The count is raised synchronously on the dispatcher before the task starts, so it is
         /// already non-zero when this method returns. For example, it goes from 0 to 1 here and
-        /// back to 0 when the action ends.
+        /// back to 0 when the action ends. An action that throws is traced and its error shown.
         /// </summary>
         private void PerformBackgroundOperation(Action action)
         {
@@ -252,6 +256,12 @@ namespace Diagnostics.ViewModels
                 try
                 {
                     action();
+                }
+                catch (Exception ex)
+                {
+                    Trace.WriteLine("Failed to perform snapshot operation");
+                    Trace.WriteLine(ex.ToString());
+                    _applicationService.Dispatcher.Invoke(() => MessageBox.Show(ex.Message, "Snapshots"));
                 }
                 finally
                 {
@@ -328,8 +338,9 @@ namespace Diagnostics.ViewModels
             PerformBackgroundOperation(() =>
             {
                 // SelectedSnapshot is read when the task runs, not when the command was invoked.
-                _snapshotsService.DeleteSnapshot(SelectedSnapshot);
-                _applicationService.Dispatcher.Invoke(UpdateDescriptorsList);
+                // The list is refreshed even when the delete fails.
+                try { _snapshotsService.DeleteSnapshot(SelectedSnapshot); }
+                finally { _applicationService.Dispatcher.Invoke(UpdateDescriptorsList); }
             });
         }
         private bool DeleteSnapshotCanExecute(object param)
@@ -388,9 +399,9 @@ namespace Diagnostics.ViewModels
             PerformBackgroundOperation(() =>
             {
                 // After storing, the refreshed list selects the descriptor with the latest
-                // CreationDate and compares against it.
-                _snapshotsService.StoreCurrentSnapshot();
-                _applicationService.Dispatcher.Invoke(UpdateDescriptorsList);
+                // CreationDate and compares against it; it is refreshed even when storing fails.
+                try { _snapshotsService.StoreCurrentSnapshot(); }
+                finally { _applicationService.Dispatcher.Invoke(UpdateDescriptorsList); }
             });
         }
         private bool CreateSnapshotCanExecute(object param)

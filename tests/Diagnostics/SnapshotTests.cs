@@ -52,7 +52,7 @@ namespace DiagnosticSuite.Tests.Diagnostics
 
             Assert.True(report.HasDifferences);
             Assert.Equal(3, report.HardwareChanges.Count);
-            Assert.Contains(report.HardwareChanges, change => change.Change == "Removed" && change.Hardware.StartsWith("SQX card"));
+            Assert.Contains(report.HardwareChanges, change => change.Change == "Removed" && change.Hardware == "SQX card, chassis 1 slot 3");
             Assert.Contains(report.HardwareChanges, change => change.Change == "Added" && change.Hardware.StartsWith("Capture card"));
             Assert.Contains(report.HardwareChanges, change => change.Change == "Serial" && change.Baseline == "A1" && change.Current == "B2");
             Assert.False(new SnapshotComparer().CompareSnapshots(current, current).HasDifferences);

@@ -4,6 +4,8 @@ using System.Linq;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using System.Windows.Threading;
+using Diagnostics.Inspectors.CaptureCards;
+using Diagnostics.Inspectors.Edid;
 using Diagnostics.Inspectors.Shared;
 using Diagnostics.Model;
 using Diagnostics.Services;
@@ -11,6 +13,7 @@ using Diagnostics.Shared.Services;
 using Diagnostics.Shared.Validation;
 using Diagnostics.Shared.Validation.Rules;
 using Diagnostics.ViewModels;
+using Diagnostics.ViewModels.Components;
 using Diagnostics.ViewModels.Pages;
 using Xunit;
 using static Diagnostics.Model.SystemDiagnostics;
@@ -108,6 +111,13 @@ namespace DiagnosticSuite.Tests.Diagnostics
             Assert.Equal(new[] { "new2", "new1", "old0" }, log.Take(3).Select(entry => entry.Message));
             Assert.Equal("old497", log.Last().Message);
             Assert.False(page.EventLogs.ContainsKey("System"));
+
+            // More than 500 new entries at once: the newest 500 are kept.
+            var empty = new EventLogPageViewModel(new Dictionary<string, List<EventLogEntry>> { ["Application"] = new List<EventLogEntry>() });
+            update.EventLogs["Application"] = Enumerable.Range(0, 600).Select(i => new EventLogEntry { DateTime = start.AddMinutes(-i), Message = "e" + i }).ToList();
+            empty.OnDiagnosticsUpdated(update);
+            Assert.Equal(500, empty.EventLogs["Application"].Count);
+            Assert.Equal(("e0", "e499"), (empty.EventLogs["Application"].First().Message, empty.EventLogs["Application"].Last().Message));
         }
 
         [Fact]
@@ -136,10 +146,58 @@ namespace DiagnosticSuite.Tests.Diagnostics
 
             window.CurrentView = input;
             Assert.Equal(new object[] { inputs, card, input }, window.NavigationBreadcrumbs);
+            Assert.Equal("(Chassis 1, Slot 3, 1 Inputs)", card.NavigationSubheading);
             window.CurrentView = card;
             Assert.Equal(new object[] { inputs, card }, window.NavigationBreadcrumbs);
             Assert.True(card.IsCurrentView);
             Assert.False(input.IsCurrentView);
+        }
+
+        private static SystemDiagnostics CaptureInput(bool shouldHaveEdid, bool hasEdid, int channels)
+        {
+            var diagnostics = new SystemDiagnostics();
+            var chassis = new ChassisDiagnostics { Index = 0 };
+            var input = new InputDiagnostics { ShouldHaveEdid = shouldHaveEdid, Edid = hasEdid ? new DisplayEdid() : null };
+            input.CaptureChannels.AddRange(Enumerable.Range(0, channels).Select(i => new CaptureChannelDiagnostics { Index = i, IsRunning = true, IsTimedOut = i == 1 }));
+            diagnostics.DeviceTree.Chassis.Add(chassis);
+            diagnostics.DeviceTree.Cards.Add(new CaptureCardDiagnostics { Chassis = chassis, Inputs = { input } });
+            return diagnostics;
+        }
+
+        [Fact]
+        public void ACaptureInputFollowsItsEdidAndItsChannelsOnRefresh()
+        {
+            var inputs = new CaptureCardPageViewModel(CaptureInput(true, true, 0).DeviceTree);
+            inputs.SetRuleDatabase(ValidationRuleBase.CreateDefaults());
+            inputs.SetupValidationRules(new HardwareInformationService());
+            inputs.Revalidate();
+            var input = inputs.AllInputs.Single();
+            Assert.Equal(ValidationStatus.Warning, input["Channels"].Status);
+
+            // The EDID is gone though expected, and a second channel, timed out, has come.
+            inputs.OnDiagnosticsUpdated(CaptureInput(true, false, 2));
+            inputs.Revalidate();
+            Assert.Equal(ValidationStatus.Warning, input["Edid"].Status);
+            Assert.Equal(2, input.Channels.Count);
+            Assert.Equal(ValidationStatus.Error, input["Channels"].Status);
+
+            // The signal no longer calls for an EDID.
+            inputs.OnDiagnosticsUpdated(CaptureInput(false, false, 2));
+            inputs.Revalidate();
+            Assert.Equal(ValidationStatus.Okay, input["Edid"].Status);
+        }
+
+        [Fact]
+        public void UpdatedDisplayTimingsNotifyTheirViews()
+        {
+            var timings = new DisplayTimingsViewModel(new DisplayTimings { HorizontalActive = 1920 });
+            var changed = new List<string>();
+            timings.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
+            timings.OnDiagnosticsUpdated(new DisplayTimings { HorizontalActive = 1280, HorizontalSyncTime = 40 });
+
+            Assert.Equal(1320, timings.HorizontalTotal);
+            Assert.Contains(changed, name => string.IsNullOrEmpty(name) || name == nameof(DisplayTimingsViewModel.HorizontalTotal));
         }
 
         [Fact]

@@ -181,9 +181,10 @@ namespace Diagnostics.ViewModels.Components
             _deviceCount = portDiagnostics.DeviceCount;
             _driveSwing = portDiagnostics.DriveSwing.ToHumanString();
             _preEmphasisLevel = portDiagnostics.PreEmphasisLevel.ToHumanString();
-            // The training cycle count is stored but the previous count used by its rule starts at
-            // zero, so a first validation with any nonzero count below 50 reports an increase.
+            // The first count is also the baseline of its rule, so a first validation reports no
+            // increase.
             _trainingCycleCount = portDiagnostics.TrainingCycleCount;
+            _prevLinkTrainCount = portDiagnostics.TrainingCycleCount;
             _writeBusyCounter = portDiagnostics.WriteBusyCounter;
             _writeTimeoutCounter = portDiagnostics.WriteTimeoutCounter;
             _writeNackCounter = portDiagnostics.WriteNACKCounter;

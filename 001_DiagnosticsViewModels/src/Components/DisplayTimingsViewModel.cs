@@ -29,8 +29,6 @@ namespace Diagnostics.ViewModels.Components
                 throw new ArgumentNullException("timings");
             }
 
-            // The properties are auto-properties with no change notification, so bound views do
-            // not refresh when these values change after binding.
             this.PixelClock = timings.PixelClock;
             this.HorizontalFrequency = timings.HorizontalFrequency;
             this.HorizontalActive = timings.HorizontalActive;
@@ -311,8 +309,8 @@ namespace Diagnostics.ViewModels.Components
                 throw new ArgumentNullException("timings");
             }
 
-            // Unlike the DisplayPort view model, updates here set auto-properties, so nothing is
-            // notified of the new values.
+            // The properties are auto-properties, so one notification with no name tells bound
+            // views that all of them, the blanking and totals too, may have changed.
             this.PixelClock = timings.PixelClock;
             this.HorizontalFrequency = timings.HorizontalFrequency;
             this.HorizontalActive = timings.HorizontalActive;
@@ -328,6 +326,7 @@ namespace Diagnostics.ViewModels.Components
             this.VerticalSyncTime = timings.VerticalSyncTime;
             this.VerticalBackPorch = timings.VerticalBackPorch;
             this.VerticalTopBorder = timings.VerticalTopBorder;
+            this.OnNamedPropertyChanged(string.Empty);
         }
 
         /// <summary>

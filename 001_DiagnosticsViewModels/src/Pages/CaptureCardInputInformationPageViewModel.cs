@@ -89,8 +89,7 @@
              _isHdcpEnabled = inputDiagnostics.IsHdcpEnabled;
              _isFirmwareRunning = inputDiagnostics.IsFirmwareRunning;
              _rawFirmwareState = inputDiagnostics.FirmwareState;
-             // Channels are built once here and only updated in place later, so their count is
-             // fixed for the lifetime of this page.
+             // Channels are built here; later updates change them in place and only add to them.
              Channels = new ObservableCollection<CaptureCardInputChannelViewModel>(
                  inputDiagnostics.CaptureChannels.Select((channel) =>
                  {
@@ -452,6 +451,7 @@
          {
              RawSignalType = inputDiagnostics.SignalType;
              SignalMode = inputDiagnostics.CurrentSignal;
+             ShouldHaveEdid = inputDiagnostics.ShouldHaveEdid;
  
              // The EDID can appear, change or disappear between updates; each case keeps the
              // registered validation entry in step with the object.
@@ -480,7 +480,7 @@
                      // back under the same key.
                      RemoveValidatable(nameof(Edid));
                      Edid = null;
-                     AddValidatedField(nameof(Edid));
+                     AddValidatedField(nameof(Edid), () => (ShouldHaveEdid == false ? CreateResultForRule(ValidationRule.CaptureCardSignalOkay) : CreateResultForRule(ValidationRule.CaptureCardExpectedEdidNotFound)));
                  }
              }
              
@@ -489,11 +489,20 @@
              IsHdcpEnabled = inputDiagnostics.IsHdcpEnabled;
              IsFirmwareRunning = inputDiagnostics.IsFirmwareRunning;
              RawFirmwareState = inputDiagnostics.FirmwareState;
-             // Assumes the new diagnostics have no more channels than were present at
-             // construction; Channels is never grown or shrunk here.
+             // Channels present at construction are updated in place; a channel beyond them is
+             // added and validated as at setup, the first one in place of the no-channels rule.
+             // Channels is never shrunk here.
              for (int i = 0; i < inputDiagnostics.CaptureChannels.Count; i++)
              {
-                 Channels[i].OnDiagnosticsUpdated(inputDiagnostics.CaptureChannels[i]);
+                 if (i < Channels.Count)
+                 {
+                     Channels[i].OnDiagnosticsUpdated(inputDiagnostics.CaptureChannels[i]);
+                     continue;
+                 }
+                 if (i == 0) { RemoveValidatable(nameof(Channels)); }
+                 Channels.Add(new CaptureCardInputChannelViewModel(this, inputDiagnostics.CaptureChannels[i]));
+                 AddValidatedChild(String.Format("{0}{1}", nameof(Channels), i), Channels[i]);
+                 AddToGroup(nameof(Channels), String.Format("{0}{1}", nameof(Channels), i));
              }
              // History is rebuilt in full on each update rather than merged, so its order always
              // follows the latest diagnostics.

@@ -56,9 +56,7 @@ namespace Diagnostics.ViewModels.Pages
         /// </summary>
         public int SlotDisplayIndex
         {
-            // Unlike ChassisDisplayIndex, this returns the slot index unchanged, with no one
-            // added.
-            get { return SlotIndex; }
+            get { return SlotIndex + 1; }
         }
     }
 }

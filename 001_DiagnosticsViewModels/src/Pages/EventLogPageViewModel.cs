@@ -68,8 +68,8 @@ namespace Diagnostics.ViewModels.Pages
                     foreach (var log in newLogs[kv.Key])
                     {
                         // Entries with a timestamp equal to the newest held one are treated as
-                        // already seen and end the scan.
-                        if (log.DateTime <= mostRecentTimestamp) break;
+                        // already seen and end the scan, as does a batch that already fills the log.
+                        if (log.DateTime <= mostRecentTimestamp || insertIndex >= MAX_EVENT_LOG_ENTRIES) break;
 
                         // Inserting at a rising index keeps the new batch in its incoming order
                         // ahead of the old entries, e.g. new [C, B] onto [A] gives [C, B, A].

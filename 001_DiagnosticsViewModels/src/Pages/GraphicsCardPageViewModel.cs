@@ -116,12 +116,17 @@ namespace Diagnostics.ViewModels.Pages
                 this.WallDescriptions.Add($"{virtualView.PhysicalViewCount} Screen(s)");
             }
 
-            // Chains are matched to the new entries by position only.
+            // Chains are matched to the new entries by screen index, as they were built; a chain
+            // with no entry any more keeps its values.
             if (this.GenlockChains.Count != 0)
             {
-                for (var index = 0; index < newDiagnostics.VideoWall.GenlockEntries.Count; index++)
+                foreach (var chain in this.GenlockChains)
                 {
-                    this.GenlockChains[index].OnDiagnosticsUpdated(newDiagnostics.VideoWall.GenlockEntries[index]);
+                    var genlockEntry = newDiagnostics.VideoWall.GenlockEntries.FirstOrDefault(entry => entry.ScreenIndex == chain.ScreenIndex);
+                    if (genlockEntry != null)
+                    {
+                        chain.OnDiagnosticsUpdated(genlockEntry);
+                    }
                 }
             }
 

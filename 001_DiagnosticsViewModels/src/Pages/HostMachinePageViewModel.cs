@@ -414,8 +414,8 @@ namespace Diagnostics.ViewModels.Pages
 
             for (var i = 0; i < ProcessorTemperatures.Count; i++)
             {
-                AddValidatedChild(String.Format("{0}{1}", ProcessorTemperatures, i), ProcessorTemperatures[i]);
-                AddToGroup("Temperatures", String.Format("{0}{1}", ProcessorTemperatures, i));
+                AddValidatedChild(String.Format("{0}{1}", nameof(ProcessorTemperatures), i), ProcessorTemperatures[i]);
+                AddToGroup("Temperatures", String.Format("{0}{1}", nameof(ProcessorTemperatures), i));
             }
 
             // Each rail is paired with its chassis parameter by position. Swapping two entries

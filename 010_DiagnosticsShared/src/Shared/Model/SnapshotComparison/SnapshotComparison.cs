@@ -108,7 +108,7 @@ namespace Diagnostics.Shared.Model.SnapshotComparison
         private static string CardName(CardDiagnostics card)
         {
             var kind = card is CaptureCardDiagnostics ? "Capture card" : card is GraphicsCardDiagnostics ? "Graphics card" : "SQX card";
-            return $"{kind}, chassis {card.Chassis.Index + 1} slot {card.SlotIndex}";
+            return $"{kind}, chassis {card.Chassis.Index + 1} slot {card.SlotIndex + 1}";
         }
 
         private static (string, string)[] CardProperties(CardDiagnostics card)
