@@ -52,8 +52,8 @@ namespace DiagnosticSuite.Launcher.ViewModels
             RemoteHost = "localhost";
             RemotePort = 8000;
 
-            // Both timers fire at once and then every second on pool threads. A callback that
-            // takes longer than a second can overlap the next one.
+            // Both timers fire at once and then every second on pool threads. A tick that comes
+            // while the callback's previous run still works returns at once, so runs never overlap.
             _updateTask = new Timer(RefreshNetworkLoop, null, TimeSpan.Zero, TimeSpan.FromSeconds(1));
             _discoverTask = new Timer(RefreshDiscoveryLoop, null, TimeSpan.Zero, TimeSpan.FromSeconds(1));
         }
@@ -113,6 +113,9 @@ namespace DiagnosticSuite.Launcher.ViewModels
         /// </summary>
         private void RefreshNetworkLoop(object state)
         {
+            if (Interlocked.Exchange(ref _refreshingNetwork, 1) == 1)
+                return;
+
             try
             {
                 using (var root = new DirectoryEntry())
@@ -124,7 +127,8 @@ namespace DiagnosticSuite.Launcher.ViewModels
                     searcher.SizeLimit = 0;
                     searcher.PageSize = 50;
 
-                    foreach (SearchResult result in searcher.FindAll())
+                    using var results = searcher.FindAll();
+                    foreach (SearchResult result in results)
                     {
                         if (result.Properties["name"].Count <= 0)
                             continue;
@@ -146,17 +150,24 @@ namespace DiagnosticSuite.Launcher.ViewModels
             {
                 Trace.WriteLine(string.Format("Could not refresh network machines: {0}", ex.Message));
             }
+            finally
+            {
+                Interlocked.Exchange(ref _refreshingNetwork, 0);
+            }
         }
 
         /// <summary>
         /// Each call blocks for up to the 5-second Duration, or less once 25 endpoints have
-        /// answered, while the timer keeps firing every second.
+        /// answered; the ticks of the timer in that time return at once.
         /// </summary>
         private void RefreshDiscoveryLoop(object state)
         {
+            if (Interlocked.Exchange(ref _discovering, 1) == 1)
+                return;
+
             try
             {
-                System.ServiceModel.Discovery.DiscoveryClient client = new System.ServiceModel.Discovery.DiscoveryClient(new System.ServiceModel.Discovery.UdpDiscoveryEndpoint());
+                using System.ServiceModel.Discovery.DiscoveryClient client = new System.ServiceModel.Discovery.DiscoveryClient(new System.ServiceModel.Discovery.UdpDiscoveryEndpoint());
                 System.ServiceModel.Discovery.FindCriteria criteria = new System.ServiceModel.Discovery.FindCriteria(typeof(Diagnostics.Services.IDiagnosticsService))
                 {
                     Duration = TimeSpan.FromSeconds(5),
@@ -192,6 +203,10 @@ namespace DiagnosticSuite.Launcher.ViewModels
             catch (Exception ex)
             {
                 Trace.WriteLine(string.Format("Could not refresh discovered servers: {0}", ex.Message));
+            }
+            finally
+            {
+                Interlocked.Exchange(ref _discovering, 0);
             }
         }
 
@@ -291,6 +306,8 @@ namespace DiagnosticSuite.Launcher.ViewModels
 
         private readonly Timer _updateTask;
         private readonly Timer _discoverTask;
+        private int _refreshingNetwork;
+        private int _discovering;
 
         private readonly ConnectionHistory _history;
 
