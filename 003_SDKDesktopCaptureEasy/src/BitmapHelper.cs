@@ -142,6 +142,10 @@ namespace SDK.DesktopCaptureEasy
                 return array;
             };
 
+            // The header is marshalled before the block is allocated, so a pixel format without a
+            // header fails here with nothing left to free.
+            var headerBytes = getStructBytes(bitmapInfo.Header);
+
             // Room for the BitmapInfoHeader, followed by 256 extra bytes
             // and three RgbQuad colour masks.
             IntPtr memory = Marshal.AllocHGlobal(
@@ -151,7 +155,7 @@ namespace SDK.DesktopCaptureEasy
 
             // Copy header
             Marshal.Copy(
-                    getStructBytes(bitmapInfo.Header), 
+                    headerBytes,
                     0, 
                     (IntPtr)memory, 
                     Marshal.SizeOf(typeof(BitmapInfoHeader)));

@@ -155,7 +155,10 @@ namespace SDK.DesktopCaptureEasy
             Marshal.FreeHGlobal(headerCopy);
         }
 
-        [DllImport("kernel32.dll", EntryPoint = "CopyMemory")]
+        // CopyMemory is a header macro, not an export: kernel32 exports the copy as RtlMoveMemory.
+        // The library is named without ".dll", which Windows loads all the same, so that Mono's
+        // own map of kernel32.dll imports does not take it from the stand-in libkernel32.so.
+        [DllImport("kernel32", EntryPoint = "RtlMoveMemory")]
         static extern void CopyMemory(IntPtr dest, IntPtr src, uint count);
 
         private const int ByteValue = 8;
