@@ -44,10 +44,11 @@ namespace SDK.HWMonitorManaged
             managedApi.ThrowIfNull(nameof(managedApi));
             System.GC.SuppressFinalize(this);
 
-            // Freeing the callback handles and closing the native GPU both run through the owning
-            // API, and both run before the base releases the handle.
-            FreePinnedDelegateHandles();
+            // The native GPU is closed before the callback handles are freed, so native code
+            // never calls a delegate that is no longer kept. Both run before the base releases
+            // the handle.
             managedApi.CloseGpu(this);
+            FreePinnedDelegateHandles();
 
             base.Dispose(disposing);
             ReleaseHandle();

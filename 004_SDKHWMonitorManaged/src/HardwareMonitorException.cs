@@ -36,15 +36,24 @@ namespace SDK.HWMonitorManaged
             this.hardwareErrorCode = HWMonitorErrorCode.HWMERROR_BASE;
         }
 
+        /// <summary>
+        /// Reads back what GetObjectData wrote.
+        /// </summary>
+        protected HardwareMonitorException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            ErrorCode = info.GetInt32("ErrorCode");
+            RaisedBy = info.GetString("RaisedBy");
+            hardwareErrorCode = HWMonitorErrorCodeExtensions.ConvertToHWMErrorCode(ErrorCode);
+        }
+
         public HWMonitorErrorCode HardwareErrorCode => hardwareErrorCode;
 
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            // These are serialized under the keys ErrorCode, RaisedBy and Message, and the base
-            // data is added after them.
+            // These are serialized under the keys ErrorCode and RaisedBy, and the base data, the
+            // message among it, is added after them.
             info.AddValue("ErrorCode", ErrorCode);
             info.AddValue("RaisedBy", RaisedBy);
-            info.AddValue("Message", Message);
             base.GetObjectData(info, context);
         }
     }

@@ -257,7 +257,7 @@ namespace SDK.HWMonitorManaged
             // Size tells the native side how large the descriptor it receives is.
             var gpuDescriptor = new GpuDescriptor
             {
-                Size = (uint)Marshal.SizeOf<CpuDescriptor>(),
+                Size = (uint)Marshal.SizeOf<GpuDescriptor>(),
                 GpuNumber = (uint)gpuIdx
             };
             var handle = IntPtr.Zero;

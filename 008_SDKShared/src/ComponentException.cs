@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace SDK.Shared
 {
@@ -15,6 +16,10 @@ namespace SDK.Shared
         }
 
         public ComponentException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+        protected ComponentException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
 

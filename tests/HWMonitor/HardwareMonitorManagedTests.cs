@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using SDK.HWMonitorManaged;
 using SDK.HWMonitorManaged.Native;
@@ -121,6 +123,11 @@ VISION_TYPE 3
                 Assert.Equal(HWMonitorErrorCode.INVALID_INDEX, outOfRange.HardwareErrorCode);
                 Assert.Equal((int)HWMonitorErrorCode.INVALID_INDEX, outOfRange.ErrorCode);
                 Assert.Equal(monitor.ComponentName, outOfRange.RaisedBy);
+                var stream = new MemoryStream();
+                new BinaryFormatter().Serialize(stream, outOfRange);
+                stream.Position = 0;
+                var copy = (HardwareMonitorException)new BinaryFormatter().Deserialize(stream);
+                Assert.Equal((outOfRange.Message, outOfRange.ErrorCode, outOfRange.RaisedBy, outOfRange.HardwareErrorCode), (copy.Message, copy.ErrorCode, copy.RaisedBy, copy.HardwareErrorCode));
                 var unsupported = Assert.Throws<HardwareMonitorException>(() => monitor.GetSqxParameter(0, SqxParameter.SQX_BOARD_TEMPERATURE));
                 Assert.Equal(HWMonitorErrorCode.INVALID_PARAM, unsupported.HardwareErrorCode);
             }
