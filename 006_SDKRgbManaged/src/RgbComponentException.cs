@@ -29,13 +29,22 @@ namespace SDK.RgbManaged
 		}
 
 		/// <summary>
-		/// Writes the error code, sender and message, then the base data.
+		/// Reads back what GetObjectData wrote.
+		/// </summary>
+		protected RgbComponentException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
+		{
+			ErrorCode = info.GetInt32("ErrorCode");
+			RaisedBy = info.GetString("RaisedBy");
+		}
+
+		/// <summary>
+		/// Writes the error code and sender, then the base data, the message among it.
 		/// </summary>
 		public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
 			info.AddValue("ErrorCode", ErrorCode);
 			info.AddValue("RaisedBy", RaisedBy);
-			info.AddValue("Message", Message);
 
 			base.GetObjectData(info, context);
 		}

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using SDK.RgbManaged;
 using SDK.RgbManaged.Capture;
@@ -47,7 +48,14 @@ signal NoSignal
             {
                 Assert.True(capture.IsLibraryLoaded);
                 Assert.Equal(3, (int)capture.GetCaptureCard());
+                capture.Dispose();
+                Assert.False(capture.IsLibraryLoaded);
             }
+
+            // Never loaded: not loaded, and nothing to free.
+            var unloaded = new RgbManagedCapture(new NativeWrapper());
+            Assert.False(unloaded.IsLibraryLoaded);
+            unloaded.Dispose();
         }
 
         [Fact]
@@ -69,6 +77,11 @@ signal NoSignal
                 Assert.False(capture.IsDeinterlaceSupported());
                 var error = Assert.Throws<RgbComponentException>(() => capture.GetInputInfo(3));
                 Assert.Equal((int)RgbErrorCode.RGBERROR_INVALID_INPUT, error.ErrorCode);
+                var stream = new MemoryStream();
+                new BinaryFormatter().Serialize(stream, error);
+                stream.Position = 0;
+                var copy = (RgbComponentException)new BinaryFormatter().Deserialize(stream);
+                Assert.Equal((error.Message, error.ErrorCode, error.RaisedBy), (copy.Message, copy.ErrorCode, copy.RaisedBy));
             }
         }
 
@@ -130,6 +143,8 @@ signal NoSignal
                 Assert.Equal(SignalType.DigitalDualLink, capture.GetModeInfo(handle).SignalType);
                 capture.CloseInput(handle);
             }
+            // The driver's second analog type is analog RGB too.
+            Assert.Equal(SignalType.StandardRgb, new ModeInfo(new RgbNativeModeInfo { State = CaptureState.Drawn, SignalType = 1 }).SignalType);
         }
 
         [Fact]

@@ -83,11 +83,10 @@ namespace SDK.RgbManaged.Capture
 					{
 						switch (nativeSignalType)
 						{
+							// A signal without DVI is analog RGB whichever of the two types it is.
 							case 0:
-								SignalType = SignalType.StandardRgb;
-								break;
 							case 1:
-								SignalType = SignalType.DualLinkDvi;
+								SignalType = SignalType.StandardRgb;
 								break;
 						}
 					}

@@ -49,9 +49,10 @@ namespace SDK.RgbManaged.Capture
         {
             get
             {
-                // The library counts as loaded only when the stored native handle is non-zero.
-                // Load assigns LibraryHandle only after the native load succeeds.
-                return !this.LibraryHandle.DangerousGetHandle().Equals(IntPtr.Zero);
+                // The library counts as loaded only when a native handle is stored and non-zero.
+                // Load assigns LibraryHandle only after the native load succeeds, and Dispose
+                // clears it.
+                return this.LibraryHandle?.DangerousGetHandle().Equals(IntPtr.Zero) == false;
             }
         }
 
@@ -2219,10 +2220,16 @@ namespace SDK.RgbManaged.Capture
 
         private void Dispose(bool disposing)
         {
-            this.LibraryHandle.ThrowIfNull("LibraryHandle");
+            // A library that was never loaded, or is already freed, has nothing to free.
+            if (!this.IsLibraryLoaded)
+            {
+                return;
+            }
+
             // Only the library handle is freed here. Capture handles opened through OpenInput are
             // closed separately through CloseInput or CloseInputs.
             this.wrapper.Free(this.LibraryHandle.DangerousGetHandle()).ThrowIfError(this.ComponentName);
+            this.LibraryHandle = null;
         }
 
         public virtual void FrameCaptureCallback(RgbSafeHandle openCapture, IntPtr userData, CaptureDelegates.RgbFrameCaptureCallBackEx callback)
