@@ -120,8 +120,17 @@ namespace SDK.HWMonitorEasy
 			if (disposed)
 				return;
 
-			// Releases only the native API wrapper. The disposed flag makes this run at most once,
+			// Dispose closes the components' native handles while the API is still loaded, then
+			// releases the native API wrapper. The disposed flag makes this run at most once,
 			// whether from Dispose or the finalizer.
+			if (disposing)
+			{
+				CPUs.ForEach(cpu => cpu.Dispose());
+				GPUs.ForEach(gpu => gpu.Dispose());
+				SQX.ForEach(sqx => sqx.Dispose());
+				Vision.ForEach(vision => vision.Dispose());
+				Chassis.ForEach(chassis => chassis.Dispose());
+			}
 			HWMonitorAPI.Dispose();
 
 

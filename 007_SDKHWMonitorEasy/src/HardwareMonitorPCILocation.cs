@@ -43,7 +43,8 @@ namespace SDK.HWMonitorEasy
 
         public bool Equals(HardwareMonitorPCILocation other)
         {
-            return this.Bus == other.Bus
+            return other != null
+                && this.Bus == other.Bus
                 && this.Device == other.Device
                 && this.Function == other.Function;
         }

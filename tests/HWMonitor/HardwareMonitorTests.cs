@@ -94,6 +94,13 @@ VISION_PCI_INFO 0x00050002
                 Assert.Equal(new HardwareMonitorPCILocation(4), monitor.SQX[0].GetLocation());
                 Assert.Equal(new HardwareMonitorPCILocation(5, 2), monitor.Vision[0].GetLocation());
             }
+            // An SQX card on bus 0: the reading counts as unsupported, so the place is unknown.
+            using (new StandInFile("HWMONITOR_MACHINE", Machine.Replace("SQX_PCI_BUS 4", "SQX_PCI_BUS 0")))
+            using (var monitor = new HardwareMonitor())
+            {
+                monitor.Initialize();
+                Assert.Equal(new HardwareMonitorPCILocation(), monitor.SQX[0].GetLocation());
+            }
         }
 
         [Fact]
@@ -159,13 +166,12 @@ VISION_PCI_INFO 0x00050002
                 monitor.Initialize();
                 foreach (var chassis in monitor.Chassis)
                     chassis.Dispose();
-                foreach (var cpu in monitor.CPUs)
-                    cpu.Dispose();
                 monitor.Dispose();
                 monitor.Dispose();
 
                 Assert.All(monitor.Chassis, chassis => Assert.True(((HardwareMonitorChassis)chassis).IsDisposed));
                 Assert.True(((HardwareMonitorCPU)monitor.CPUs[0]).IsDisposed);
+                Assert.All(monitor.GPUs, gpu => Assert.True(((HardwareMonitorGPU)gpu).IsDisposed));
             }
         }
 
