@@ -118,15 +118,12 @@ namespace Diagnostics.ViewModels.Pages
 
             // Chains are matched to the new entries by screen index, as they were built; a chain
             // with no entry any more keeps its values.
-            if (this.GenlockChains.Count != 0)
+            foreach (var chain in this.GenlockChains)
             {
-                foreach (var chain in this.GenlockChains)
+                var genlockEntry = newDiagnostics.VideoWall.GenlockEntries.FirstOrDefault(entry => entry.ScreenIndex == chain.ScreenIndex);
+                if (genlockEntry != null)
                 {
-                    var genlockEntry = newDiagnostics.VideoWall.GenlockEntries.FirstOrDefault(entry => entry.ScreenIndex == chain.ScreenIndex);
-                    if (genlockEntry != null)
-                    {
-                        chain.OnDiagnosticsUpdated(genlockEntry);
-                    }
+                    chain.OnDiagnosticsUpdated(genlockEntry);
                 }
             }
 
