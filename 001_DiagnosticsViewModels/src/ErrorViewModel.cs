@@ -37,7 +37,7 @@ namespace Diagnostics.ViewModels
             Exception = ex;
             // The description is built once, here. Exception has no setter, so the headings never
             // need rebuilding.
-            BuildErrorDescrption();
+            BuildErrorDescription();
         }
 
         #region Backing Fields
@@ -89,7 +89,7 @@ namespace Diagnostics.ViewModels
         /// CommunicationException, so it must be tested first or it would show as "Lost
         /// Connection".
         /// </summary>
-        private void BuildErrorDescrption()
+        private void BuildErrorDescription()
         {
             if (Exception is EndpointNotFoundException)
             {

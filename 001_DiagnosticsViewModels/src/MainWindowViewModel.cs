@@ -88,15 +88,15 @@ namespace Diagnostics.ViewModels
 
                 // The previous view is captured before the swap so that its IsCurrentView flag can
                 // be cleared afterwards.
-                var currentCurrentView = _currentView;
+                var previousView = _currentView;
                 
                 // Flags and breadcrumbs update only on a real change. Setting the same view again
                 // does nothing.
                 if (ChangeAndNotify(ref _currentView, value))
                 {
-                    if (currentCurrentView != null)
+                    if (previousView != null)
                     {
-                        currentCurrentView.IsCurrentView = false;
+                        previousView.IsCurrentView = false;
                     }
                     _currentView.IsCurrentView = true;
 

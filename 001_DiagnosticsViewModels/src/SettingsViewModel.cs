@@ -146,10 +146,10 @@ namespace Diagnostics.ViewModels
 
             // The whole rule database is rebuilt from every option in every category, so the saved
             // set contains exactly the options shown, without the None rule.
-            var newVrb = new ValidationRuleDatabase();
-            newVrb.Rules.AddRange(ValidationOptions.SelectMany(kv => kv.Value).Select(option => new ValidationResultTemplate(option.Rule, option.Status, option.Message, option.IsEnabled)));
+            var newRuleDatabase = new ValidationRuleDatabase();
+            newRuleDatabase.Rules.AddRange(ValidationOptions.SelectMany(kv => kv.Value).Select(option => new ValidationResultTemplate(option.Rule, option.Status, option.Message, option.IsEnabled)));
 
-            var newValidationRuleBase = new ValidationRuleBase(newVrb);
+            var newValidationRuleBase = new ValidationRuleBase(newRuleDatabase);
 
             // The new rules are persisted first and then applied to the live diagnostics and
             // snapshot comparer. Each is revalidated after its database is replaced so that the

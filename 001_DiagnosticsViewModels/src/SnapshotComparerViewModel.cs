@@ -62,7 +62,7 @@ namespace Diagnostics.ViewModels
 
             DeleteSnapshotCommand = new RelayCommand(DeleteSnapshotExecuted, DeleteSnapshotCanExecute);
             OpenSnapshotCommand = new RelayCommand(OpenSnapshotExecuted, OpenSnapshotCanExecute);
-            SaveSnapshotCommand = new RelayCommand(SaveSnaphotExecuted, SaveSnaphotCanExecute);
+            SaveSnapshotCommand = new RelayCommand(SaveSnapshotExecuted, SaveSnapshotCanExecute);
             CreateSnapshotCommand = new RelayCommand(CreateSnapshotExecuted, CreateSnapshotCanExecute);
 
             // The rule database is set before Revalidate because results are built from it through
@@ -177,12 +177,8 @@ namespace Diagnostics.ViewModels
         {
             // The old result is cleared synchronously on the dispatcher before any new work
             // starts, so bindings never pair the previous baseline's result with the new
-            // selection. Only the assignment matters here; the returned null is discarded.
-            _applicationService.Dispatcher.Invoke<SnapshotComparisonReport>(() =>
-            {
-                ComparisonResult = null;
-                return null;
-            });
+            // selection.
+            _applicationService.Dispatcher.Invoke(() => ComparisonResult = null);
 
             // If the descriptor has been deleted we don't need to do anything, but we do need to re-validate.
             if (descriptor == null)
@@ -244,12 +240,7 @@ namespace Diagnostics.ViewModels
         /// </summary>
         private void PerformBackgroundOperation(Action action)
         {
-            _applicationService.Dispatcher.Invoke(() =>
-            {
-                var currentCount = BackgroundOperationCount;
-                BackgroundOperationCount = currentCount + 1;
-                return currentCount;
-            });
+            _applicationService.Dispatcher.Invoke(() => BackgroundOperationCount++);
 
             Task.Run(() =>
             {
@@ -267,12 +258,7 @@ namespace Diagnostics.ViewModels
                 {
                     // The decrement sits in finally, so an action that throws still releases its
                     // count.
-                    _applicationService.Dispatcher.Invoke(() =>
-                    {
-                        var currentCount = BackgroundOperationCount;
-                        BackgroundOperationCount = currentCount - 1;
-                        return currentCount;
-                    });
+                    _applicationService.Dispatcher.Invoke(() => BackgroundOperationCount--);
                 }
             });
         }
@@ -360,7 +346,7 @@ namespace Diagnostics.ViewModels
             return _backgroundOperationCount == 0 && _selectedDescriptor != null;
         }
 
-        private void SaveSnaphotExecuted(object param)
+        private void SaveSnapshotExecuted(object param)
         {
             if (_selectedDescriptor == null)
                 return;
@@ -386,7 +372,7 @@ namespace Diagnostics.ViewModels
                 });
             }
         }
-        private bool SaveSnaphotCanExecute(object param)
+        private bool SaveSnapshotCanExecute(object param)
         {
             return _backgroundOperationCount == 0 && _selectedDescriptor != null;
         }

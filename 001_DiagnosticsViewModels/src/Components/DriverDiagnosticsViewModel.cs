@@ -18,17 +18,17 @@ namespace Diagnostics.ViewModels.Components
         /// <summary>
         /// The driver installer version.
         /// </summary>
-        private Version _diVersion;
+        private Version _driverInstallVersion;
 
         /// <summary>
         /// The display driver version.
         /// </summary>
-        private Version _ddVersion;
+        private Version _displayDriverVersion;
 
         /// <summary>
         /// The vision SDK version.
         /// </summary>
-        private Version _visVersion;
+        private Version _visionVersion;
 
         /// <summary>
         /// The SQX SDK version.
@@ -51,9 +51,9 @@ namespace Diagnostics.ViewModels.Components
             // The constructor writes the backing fields directly, so no change notifications fire
             // during construction.
             _oem = driverDiagnostics.Oem;
-            _diVersion = driverDiagnostics.DriverInstallVersion;
-            _ddVersion = driverDiagnostics.DisplayDriverVersion;
-            _visVersion = driverDiagnostics.VisionVersion;
+            _driverInstallVersion = driverDiagnostics.DriverInstallVersion;
+            _displayDriverVersion = driverDiagnostics.DisplayDriverVersion;
+            _visionVersion = driverDiagnostics.VisionVersion;
             _sqxVersion = driverDiagnostics.SqxVersion;
         }
 
@@ -87,12 +87,12 @@ namespace Diagnostics.ViewModels.Components
         {
             get
             {
-                return _diVersion;
+                return _driverInstallVersion;
             }
 
             set
             {
-                this.ChangeAndNotify(ref _diVersion, value, "DriverInstallVersion");
+                this.ChangeAndNotify(ref _driverInstallVersion, value, "DriverInstallVersion");
             }
         }
 
@@ -106,12 +106,12 @@ namespace Diagnostics.ViewModels.Components
         {
             get
             {
-                return _ddVersion;
+                return _displayDriverVersion;
             }
 
             set
             {
-                this.ChangeAndNotify(ref _ddVersion, value, "DisplayDriverVersion");
+                this.ChangeAndNotify(ref _displayDriverVersion, value, "DisplayDriverVersion");
             }
         }
 
@@ -125,12 +125,12 @@ namespace Diagnostics.ViewModels.Components
         {
             get
             {
-                return _visVersion;
+                return _visionVersion;
             }
 
             set
             {
-                this.ChangeAndNotify(ref _visVersion, value, "VisionVersion");
+                this.ChangeAndNotify(ref _visionVersion, value, "VisionVersion");
             }
         }
 

@@ -172,8 +172,7 @@
              {
                  // The dependent display properties are raised only when the raw value really
                  // changed, which avoids redundant refreshes of the navigation list.
-                 bool valueChanged = ChangeAndNotify(ref _rawSignalType, value);
-                 if (valueChanged)
+                 if (ChangeAndNotify(ref _rawSignalType, value))
                  {
                      OnNamedPropertyChanged(nameof(NavigationSubheading));
                      OnNamedPropertyChanged(nameof(SignalType));
@@ -238,8 +237,7 @@
              {
                  // FirmwareState is derived from this value and has no setter, so it has to be
                  // raised here or bound text would go stale.
-                 bool valueChanged = ChangeAndNotify(ref _rawFirmwareState, value);
-                 if (valueChanged)
+                 if (ChangeAndNotify(ref _rawFirmwareState, value))
                  {
                      OnNamedPropertyChanged(nameof(FirmwareState));
                  }

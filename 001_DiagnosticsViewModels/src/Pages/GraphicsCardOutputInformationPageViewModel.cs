@@ -440,7 +440,7 @@ namespace Diagnostics.ViewModels.Pages
             // The card is found again by chassis and slot, and the output by Index. If the card or
             // the output is missing from the new diagnostics, this page keeps its previous values.
             var newDiagnosticsCard = newDiagnostics.DeviceTree.FindCard<GraphicsCardDiagnostics>(_parentPage.ChassisIndex, _parentPage.SlotIndex);
-            var outputDiagnostics = newDiagnosticsCard?.Outputs.FirstOrDefault(input => input.Index == Index);
+            var outputDiagnostics = newDiagnosticsCard?.Outputs.FirstOrDefault(output => output.Index == Index);
 
             if (outputDiagnostics != null)
                 OnDiagnosticsUpdated(outputDiagnostics);

@@ -73,8 +73,8 @@ namespace Diagnostics.ViewModels.Pages
             // filter.
             GenlockChainsView.Filter = o =>
                 {
-                    var output = o as GenlockChainViewModel;
-                    return output?.IsConnected ?? true;
+                    var chain = o as GenlockChainViewModel;
+                    return chain?.IsConnected ?? true;
                 };
         }
 

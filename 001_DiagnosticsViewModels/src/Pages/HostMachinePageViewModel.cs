@@ -394,10 +394,9 @@ namespace Diagnostics.ViewModels.Pages
 
             protected override void SetupValidationRulesOverride()
             {
-                // Cores are checked against the CoreTemperature limits under the "default" key,
-                // not against the chassis and motherboard limits used for the other readings. The
-                // value is cast to float? to match the nullable getter the rule expects.
-                AddValidatedHardwareField("Temperature", CpuParameter.CPU_TEMPERATURE, "default", () => (float?)Temperature);
+                // Cores are checked against the CPU_TEMPERATURE limits under the "default" key,
+                // not against the chassis and motherboard limits used for the other readings.
+                AddValidatedHardwareField("Temperature", CpuParameter.CPU_TEMPERATURE, "default", () => Temperature);
             }
         }
 
@@ -407,7 +406,7 @@ namespace Diagnostics.ViewModels.Pages
         /// </summary>
         protected override void SetupValidationRulesOverride()
         {
-            // The SBC temperature uses the SpecialTemp4 chassis limit, resolved from the stored
+            // The SBC temperature uses the TEMP_SBC chassis limit, resolved from the stored
             // backplane and motherboard information.
             AddValidatedHardwareField("SbcTemperature", ChassisParameter.TEMP_SBC, _backplaneInformation, _motherboardInformation, () => SbcTemperature);
             AddToGroup("Temperatures", "SbcTemperature");
