@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.DirectoryServices;
 using System.IO;
 using System.Linq;
+using System.ServiceModel.Discovery;
 using System.Threading;
 using System.Windows;
 using System.Windows.Forms;
@@ -54,8 +55,8 @@ namespace DiagnosticSuite.Launcher.ViewModels
 
             // Both timers fire at once and then every second on pool threads. A tick that comes
             // while the callback's previous run still works returns at once, so runs never overlap.
-            _updateTask = new Timer(RefreshNetworkLoop, null, TimeSpan.Zero, TimeSpan.FromSeconds(1));
-            _discoverTask = new Timer(RefreshDiscoveryLoop, null, TimeSpan.Zero, TimeSpan.FromSeconds(1));
+            _networkRefreshTimer = new Timer(RefreshNetworkLoop, null, TimeSpan.Zero, TimeSpan.FromSeconds(1));
+            _discoveryTimer = new Timer(RefreshDiscoveryLoop, null, TimeSpan.Zero, TimeSpan.FromSeconds(1));
         }
 
         #endregion
@@ -103,8 +104,8 @@ namespace DiagnosticSuite.Launcher.ViewModels
 
         public void CleanUp()
         {
-            _updateTask?.Dispose();
-            _discoverTask?.Dispose();
+            _networkRefreshTimer?.Dispose();
+            _discoveryTimer?.Dispose();
         }
 
         /// <summary>
@@ -167,18 +168,14 @@ namespace DiagnosticSuite.Launcher.ViewModels
 
             try
             {
-                using System.ServiceModel.Discovery.DiscoveryClient client = new System.ServiceModel.Discovery.DiscoveryClient(new System.ServiceModel.Discovery.UdpDiscoveryEndpoint());
-                System.ServiceModel.Discovery.FindCriteria criteria = new System.ServiceModel.Discovery.FindCriteria(typeof(Diagnostics.Services.IDiagnosticsService))
+                using var client = new DiscoveryClient(new UdpDiscoveryEndpoint());
+                var criteria = new FindCriteria(typeof(Diagnostics.Services.IDiagnosticsService))
                 {
                     Duration = TimeSpan.FromSeconds(5),
                     MaxResults = 25
                 };
 
-                var results = client.Find(criteria);
-
-                var discoveredServers = results.Endpoints;
-
-                foreach (var endpoint in discoveredServers)
+                foreach (var endpoint in client.Find(criteria).Endpoints)
                 {
                     var newHost = new RemoteHostEntry
                     {
@@ -192,7 +189,7 @@ namespace DiagnosticSuite.Launcher.ViewModels
                         // Deduplicates by host, ignoring case, together with the port. The same
                         // host on two ports gives two entries.
                         if (!DiscoveredEntries.Any(server =>
-                            string.Equals(server.HostName, newHost.HostName, System.StringComparison.OrdinalIgnoreCase)
+                            string.Equals(server.HostName, newHost.HostName, StringComparison.OrdinalIgnoreCase)
                             && server.BasePort == newHost.BasePort))
                         {
                             DiscoveredEntries.Add(newHost);
@@ -304,8 +301,8 @@ namespace DiagnosticSuite.Launcher.ViewModels
 
         private readonly IDialogCoordinator _dialogCoordinator;
 
-        private readonly Timer _updateTask;
-        private readonly Timer _discoverTask;
+        private readonly Timer _networkRefreshTimer;
+        private readonly Timer _discoveryTimer;
         private int _refreshingNetwork;
         private int _discovering;
 
