@@ -40,20 +40,16 @@ namespace SDK.DesktopCaptureEasy
             }
 
             // For any format other than 16bpp 555/565 or 32bpp RGB this header is null.
-            bitmapInfoInstance.Header = CreateBitmapInfoheaderFromImage(bitmap);
+            bitmapInfoInstance.Header = CreateBitmapInfoHeaderFromImage(bitmap);
             
             // The returned block is unmanaged memory owned by the caller, which must release it
             // with Marshal.FreeHGlobal.
             return MarshalBitmapInfoStruct(bitmapInfoInstance);
         }
 
-        private static BitmapInfoHeader CreateBitmapInfoheaderFromImage(
+        private static BitmapInfoHeader CreateBitmapInfoHeaderFromImage(
             Image bitmap)
         {
-            // Only 16 and 32 bits per pixel are handled; any other format makes the method return
-            // null.
-            short bitCount = 0;
-
             BitmapInfoHeader header = new BitmapInfoHeader()
             {
                 Size = Marshal.SizeOf(typeof(BitmapInfoHeader)),
@@ -67,21 +63,22 @@ namespace SDK.DesktopCaptureEasy
                 Height = -bitmap.Height
             };
 
+            // Only 16 and 32 bits per pixel are handled; any other format makes the method return
+            // null.
             switch (bitmap.PixelFormat)
             {
                 case PixelFormat.Format16bppRgb555:
                 case PixelFormat.Format16bppRgb565:
-                    bitCount = 16;
+                    header.BitCount = 16;
                     break;
 
                 case PixelFormat.Format32bppRgb:
-                    bitCount = 32;
+                    header.BitCount = 32;
                     break;
                 default:
                     return null;
             }
 
-            header.BitCount = bitCount;
             // Assumes rows carry no padding, for example 1920 x 1080 at 32bpp gives 1920 * 1080 *
             // 4 = 8,294,400 bytes.
             header.SizeImage = bitmap.Width * bitmap.Height * (header.BitCount / 8);
@@ -157,7 +154,7 @@ namespace SDK.DesktopCaptureEasy
             Marshal.Copy(
                     headerBytes,
                     0, 
-                    (IntPtr)memory, 
+                    memory, 
                     Marshal.SizeOf(typeof(BitmapInfoHeader)));
             
             // Prepend the array of colors

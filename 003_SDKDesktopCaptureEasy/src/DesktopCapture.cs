@@ -148,7 +148,7 @@ namespace SDK.DesktopCaptureEasy
                     SafeHandle,
                     desktopRectangleToCapture,
                     bitmap.Size,
-                    Image.GetPixelFormatSize(bitmap.PixelFormat) / ByteValue,
+                    Image.GetPixelFormatSize(bitmap.PixelFormat) / BitsPerByte,
                     ref bufferPointer,
                     ref infoPointer);
 
@@ -161,7 +161,7 @@ namespace SDK.DesktopCaptureEasy
         [DllImport("kernel32", EntryPoint = "RtlMoveMemory")]
         static extern void CopyMemory(IntPtr dest, IntPtr src, uint count);
 
-        private const int ByteValue = 8;
+        private const int BitsPerByte = 8;
         private Rectangle desktopRectangleToCapture;
         private Bitmap bitmap;
         private IntPtr bufferPointer = IntPtr.Zero;
