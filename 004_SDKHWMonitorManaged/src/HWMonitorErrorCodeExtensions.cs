@@ -10,11 +10,10 @@ namespace SDK.HWMonitorManaged
         public static void ThrowIfError(this uint value, string sender)
         {
             // A numeric string parses for any value, even one without a named member.
-            var val = value.ToString();
-            var hwmEnum = Enum.Parse(typeof(HWMonitorErrorCode), val);
+            var hwmEnum = Enum.Parse(typeof(HWMonitorErrorCode), value.ToString());
 
             // Zero means success, and the message is the raw number.
-            if (hwmEnum != null && value != (uint)0)
+            if (hwmEnum != null && value != 0)
             {
                 throw new HardwareMonitorException((int)hwmEnum, sender, value.ToString());
             }

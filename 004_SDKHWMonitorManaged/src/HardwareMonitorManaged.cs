@@ -8,10 +8,6 @@ using System.Text;
 using SDK.HWMonitorManaged.Native;
 using SDK.Shared;
 
-using ChassisStatusUpdatedDelegate = SDK.HWMonitorManaged.Native.ChassisStatusUpdatedDelegate;
-using CpuStatusUpdatedDelegate = SDK.HWMonitorManaged.Native.CpuStatusUpdatedDelegate;
-using GpuStatusUpdatedDelegate = SDK.HWMonitorManaged.Native.GpuStatusUpdatedDelegate;
-
 namespace SDK.HWMonitorManaged
 {
     /// <summary>
@@ -382,8 +378,8 @@ namespace SDK.HWMonitorManaged
 
         public virtual int GetVisionCount()
         {
-            wrapper.GetVisionCount(out var vision).ThrowIfError(ComponentName);
-            return (int)vision;
+            wrapper.GetVisionCount(out var visionCount).ThrowIfError(ComponentName);
+            return (int)visionCount;
         }
 
         public virtual int GetVisionParameter(int deviceIdx, VisionParameter param)
@@ -403,8 +399,8 @@ namespace SDK.HWMonitorManaged
 
         public virtual int GetSqxCount()
         {
-            wrapper.GetSQXCount(out var vision).ThrowIfError(ComponentName);
-            return (int) vision;
+            wrapper.GetSQXCount(out var sqxCount).ThrowIfError(ComponentName);
+            return (int)sqxCount;
         }
 
         public virtual int GetSqxParameter(int deviceIdx, SqxParameter param)
