@@ -19,11 +19,9 @@ namespace SDK.RgbManaged
 		/// </summary>
 		public static void ThrowIfError(this uint value, string sender)
 		{
-			var result = value.ToString();
-
-			var errorCode = System.Enum.Parse(typeof (RgbErrorCode), result);
+			var errorCode = System.Enum.Parse(typeof(RgbErrorCode), value.ToString());
 			if (errorCode != null && value != 0)
-				throw new RgbComponentException((int) errorCode, sender, value.ToString());
+				throw new RgbComponentException((int)errorCode, sender, value.ToString());
 		}
 
 		/// <summary>

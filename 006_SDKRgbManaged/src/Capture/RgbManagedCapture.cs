@@ -70,8 +70,7 @@ namespace SDK.RgbManaged.Capture
             // Size must hold the managed size of the struct before the call, so the native side
             // can tell which struct layout it is filling in.
             var info = new RgbInputInfo { Size = (uint)Marshal.SizeOf(typeof(RgbInputInfo)) };
-            var ptr = (uint)inputNumber;
-            var result = this.wrapper.GetInputInfo(ptr, ref info);
+            var result = this.wrapper.GetInputInfo((uint)inputNumber, ref info);
             result.ThrowIfError(this.ComponentName);
             return info;
         }
@@ -846,11 +845,10 @@ namespace SDK.RgbManaged.Capture
             int width;
             int left;
             int top;
-            // The native side hands back top, left, height and width in that order. They are then
-            // placed into the Rectangle constructor in the order shown.
-            RgbErrorCode result = this.wrapper.GetCropping(openCapture.DangerousGetHandle(), out top, out left, out height, out width);
+            // The native side hands back top, left, width and height in that order.
+            RgbErrorCode result = this.wrapper.GetCropping(openCapture.DangerousGetHandle(), out top, out left, out width, out height);
             result.ThrowIfError(this.ComponentName);
-            return new Rectangle(left, top, height, width);
+            return new Rectangle(left, top, width, height);
         }
 
         /// <summary>
@@ -869,9 +867,9 @@ namespace SDK.RgbManaged.Capture
             int width;
             int left;
             int top;
-            RgbErrorCode result = this.wrapper.GetCroppingDefault(openCapture.DangerousGetHandle(), out top, out left, out height, out width);
+            RgbErrorCode result = this.wrapper.GetCroppingDefault(openCapture.DangerousGetHandle(), out top, out left, out width, out height);
             result.ThrowIfError(this.ComponentName);
-            return new Rectangle(left, top, height, width);
+            return new Rectangle(left, top, width, height);
         }
 
         /// <summary>
@@ -890,9 +888,9 @@ namespace SDK.RgbManaged.Capture
             int width;
             int left;
             int top;
-            RgbErrorCode result = this.wrapper.GetCroppingMaximum(openCapture.DangerousGetHandle(), out top, out left, out height, out width);
+            RgbErrorCode result = this.wrapper.GetCroppingMaximum(openCapture.DangerousGetHandle(), out top, out left, out width, out height);
             result.ThrowIfError(this.ComponentName);
-            return new Rectangle(left, top, height, width);
+            return new Rectangle(left, top, width, height);
         }
 
         /// <summary>
@@ -911,9 +909,9 @@ namespace SDK.RgbManaged.Capture
             int width;
             int left;
             int top;
-            RgbErrorCode result = this.wrapper.GetCroppingMinimum(openCapture.DangerousGetHandle(), out top, out left, out height, out width);
+            RgbErrorCode result = this.wrapper.GetCroppingMinimum(openCapture.DangerousGetHandle(), out top, out left, out width, out height);
             result.ThrowIfError(this.ComponentName);
-            return new Rectangle(left, top, height, width);
+            return new Rectangle(left, top, width, height);
         }
 
         public Rectangle GetCroppingOverscan(RgbSafeHandle openCapture)
@@ -923,9 +921,9 @@ namespace SDK.RgbManaged.Capture
             int width;
             int left;
             int top;
-            RgbErrorCode result = this.wrapper.GetCroppingOverscan(openCapture.DangerousGetHandle(), out top, out left, out height, out width);
+            RgbErrorCode result = this.wrapper.GetCroppingOverscan(openCapture.DangerousGetHandle(), out top, out left, out width, out height);
             result.ThrowIfError(this.ComponentName);
-            return new Rectangle(left, top, height, width);
+            return new Rectangle(left, top, width, height);
         }
 
         /// <summary>
@@ -1321,15 +1319,13 @@ namespace SDK.RgbManaged.Capture
 
             result.ThrowIfError(this.ComponentName);
 
-            var info = new InputSignal()
+            return new InputSignal()
             {
                 Type = signalType,
                 CaptureWidth = (int)hActive,
                 CaptureHeight = (int)vActive,
-                RefreshRate = (float)refreshRate / 1000.0f
+                RefreshRate = refreshRate / 1000.0f
             };
-
-            return info;
         }
 
         /// <summary>
@@ -1885,12 +1881,12 @@ namespace SDK.RgbManaged.Capture
 
             var nativeResult = this.wrapper.SetColourBalance(
                          openCapture.DangerousGetHandle(),
-                         (int)colourBalance.Brightness.R,
-                         (int)colourBalance.Brightness.G,
-                         (int)colourBalance.Brightness.B,
-                         (int)colourBalance.Contrast.Red,
-                         (int)colourBalance.Contrast.Green,
-                         (int)colourBalance.Contrast.Blue);
+                         colourBalance.Brightness.R,
+                         colourBalance.Brightness.G,
+                         colourBalance.Brightness.B,
+                         colourBalance.Contrast.Red,
+                         colourBalance.Contrast.Green,
+                         colourBalance.Contrast.Blue);
 
             nativeResult.ThrowIfError(this.ComponentName);
         }
@@ -1932,8 +1928,7 @@ namespace SDK.RgbManaged.Capture
         {
             openCapture.ThrowIfNull("openCapture");
             // The native call takes an int flag, so true is sent as 1 and false as 0.
-            var directValue = direct ? 1 : 0;
-            RgbErrorCode valueReturned = this.wrapper.SetDMADirect(openCapture.DangerousGetHandle(), directValue);
+            RgbErrorCode valueReturned = this.wrapper.SetDMADirect(openCapture.DangerousGetHandle(), direct ? 1 : 0);
             valueReturned.ThrowIfError(this.ComponentName);
         }
 

@@ -250,7 +250,7 @@ namespace SDK.RgbManaged.Capture.Native
         /// Both pointers refer to native memory, a bitmap header and its pixel bits, laid out as in
         /// RgbFrameData.
         /// </summary>
-        RgbErrorCode SaveBitmapW(IntPtr rgbHandle, IntPtr bitmnfo, IntPtr bitmapBits, string filename);
+        RgbErrorCode SaveBitmapW(IntPtr rgbHandle, IntPtr bitmapInfo, IntPtr bitmapBits, string filename);
 
         RgbErrorCode SetModeChangedFn(IntPtr rgbHandle, CaptureDelegates.RgbModeChangeCallBack modeChangedFn, IntPtr userData);
 

@@ -383,7 +383,7 @@ namespace SDK.RgbManaged.Capture.Native
         /// keep it valid, and pinned if it is managed memory, for the whole call.
         /// </summary>
         [DllImport(DllLocation, EntryPoint = "RGBSaveBitmapW", CharSet = CharSet.Unicode)]
-        internal static extern RgbErrorCode RGBSaveBitmapW(IntPtr rgbHandle, IntPtr bitmnfo, IntPtr bitmapBits,
+        internal static extern RgbErrorCode RGBSaveBitmapW(IntPtr rgbHandle, IntPtr bitmapInfo, IntPtr bitmapBits,
             String filename);
 
         /// <summary>

@@ -580,11 +580,11 @@ namespace SDK.RgbManaged.Capture.Native
         }
 
         /// <summary>
-        /// bitmnfo and bitmapBits are raw pointers. They must stay valid until the call returns.
+        /// bitmapInfo and bitmapBits are raw pointers. They must stay valid until the call returns.
         /// </summary>
-        public RgbErrorCode SaveBitmapW(IntPtr rgbHandle, IntPtr bitmnfo, IntPtr bitmapBits, string filename)
+        public RgbErrorCode SaveBitmapW(IntPtr rgbHandle, IntPtr bitmapInfo, IntPtr bitmapBits, string filename)
         {
-            return RGBSaveBitmapW(rgbHandle, bitmnfo, bitmapBits, filename);
+            return RGBSaveBitmapW(rgbHandle, bitmapInfo, bitmapBits, filename);
         }
 
         /// <summary>
