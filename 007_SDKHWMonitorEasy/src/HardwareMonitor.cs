@@ -54,49 +54,49 @@ namespace SDK.HWMonitorEasy
 
 				#region Setup CPUs
 
-				int CpuCount = HWMonitorAPI.GetCpuCount();
-				for (var CpuIndex = 0; CpuIndex < CpuCount; CpuIndex++)
+				int cpuCount = HWMonitorAPI.GetCpuCount();
+				for (var cpuIndex = 0; cpuIndex < cpuCount; cpuIndex++)
 				{
 					// Each component opens its native handle and probes its parameters in its
 					// constructor, so device errors surface here.
-					CPUs.Add(new HardwareMonitorCPU(this, HWMonitorAPI, CpuIndex, paramFactory));
+					CPUs.Add(new HardwareMonitorCPU(this, HWMonitorAPI, cpuIndex, paramFactory));
 				}
 
 				#endregion Setup CPUs
 
 				#region Setup GPUs
 
-				int GpuCount = HWMonitorAPI.GetGpuCount();
-				for (var GpuIndex = 0; GpuIndex < GpuCount; GpuIndex++)
+				int gpuCount = HWMonitorAPI.GetGpuCount();
+				for (var gpuIndex = 0; gpuIndex < gpuCount; gpuIndex++)
 				{
-					GPUs.Add(new HardwareMonitorGPU(this, HWMonitorAPI, GpuIndex, paramFactory));
+					GPUs.Add(new HardwareMonitorGPU(this, HWMonitorAPI, gpuIndex, paramFactory));
 				}
 
 				#endregion Setup GPUs
 
 				#region Setup SQX Boards
 
-				int SqxCount = HWMonitorAPI.GetSqxCount();
-				for (var SqxIndex = 0; SqxIndex < SqxCount; SqxIndex++)
-					SQX.Add(new HardwareMonitorSQX(this, HWMonitorAPI, SqxIndex, paramFactory));
+				int sqxCount = HWMonitorAPI.GetSqxCount();
+				for (var sqxIndex = 0; sqxIndex < sqxCount; sqxIndex++)
+					SQX.Add(new HardwareMonitorSQX(this, HWMonitorAPI, sqxIndex, paramFactory));
 
 				#endregion Setup SQX Boards
 
 				#region Setup Vision Boards
 
-				int VisionCount = HWMonitorAPI.GetVisionCount();
-				for (var VisionIndex = 0; VisionIndex < VisionCount; VisionIndex++)
-					Vision.Add(new HardwareMonitorVision(this, HWMonitorAPI, VisionIndex, paramFactory));
+				int visionCount = HWMonitorAPI.GetVisionCount();
+				for (var visionIndex = 0; visionIndex < visionCount; visionIndex++)
+					Vision.Add(new HardwareMonitorVision(this, HWMonitorAPI, visionIndex, paramFactory));
 
 				#endregion Setup Vision Boards
 
 				#region Setup Chassis
 
-				int ChassisCount = HWMonitorAPI.GetChassisCount();
-				for (var ChassisIndex = 0; ChassisIndex < ChassisCount; ChassisIndex++)
+				int chassisCount = HWMonitorAPI.GetChassisCount();
+				for (var chassisIndex = 0; chassisIndex < chassisCount; chassisIndex++)
 				{
 					Chassis.Add(
-						new HardwareMonitorChassis(this, HWMonitorAPI, Platform, ChassisIndex, paramFactory));
+						new HardwareMonitorChassis(this, HWMonitorAPI, Platform, chassisIndex, paramFactory));
 				}
 
 				#endregion Setup Chassis

@@ -67,14 +67,14 @@ namespace SDK.HWMonitorEasy
 			}
 			catch(HardwareMonitorException HME)
 			{
-				// For one specific error code, card index and card handle still count as supported
+				// On INVALID_INDEX, card index and card handle still count as supported
 				// and every other parameter as unsupported. Any other error is rethrown.
 				Trace.WriteLine( $"HardwareMonitorGPU::IsParameterSupported - HWMonitor returned error: {HME.ErrorCode}" );
 
 				//  MONITORPARAM_GPU_CARD_INDEX    = 3,
 				//  MONITORPARAM_GPU_CARD_HANDLE   = 4
 
-				if(HME.ErrorCode == 19988484)
+				if(HME.ErrorCode == (int)HWMonitorErrorCode.INVALID_INDEX)
 					return param == GpuParameter.GPU_PCI_CARD_INDEX ||
 					       param == GpuParameter.GPU_PCI_CARD_HANDLE;
 
